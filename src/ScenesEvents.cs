@@ -1,0 +1,16 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public class ScenesEvents : MonoBehaviour
+{
+    void OnEnable()
+    {
+        SceneManager.sceneUnloaded += DisableCop;
+    }
+
+    void DisableCop(Scene current)
+    {
+        
+    }
+}

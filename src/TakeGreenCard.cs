@@ -1,0 +1,48 @@
+using UnityEngine;
+
+public class TakeGreenCard : MonoBehaviour
+{
+    public GameObject greenCardHint;
+    public void FinishQuest()
+    {
+        AdHintsController.Instance.DisableGlasses();
+        QuestController.Instance.FinishQuest(true);
+
+    }
+    private void OnEnable()
+    {
+        PlayerController.TakeOnHands += CardHintDisabler;
+        QuestController.StartQuestEvent += StartQuest;
+    }
+    private void OnDisable()
+    {
+        PlayerController.TakeOnHands -= CardHintDisabler;
+        QuestController.StartQuestEvent -= StartQuest;
+    }
+
+    private void InitCard()
+    {
+        greenCardHint = QuestController.Instance._activeQuest._questObjects._questObjects[0]._questObject;
+        greenCardHint.SetActive(true);
+    }
+
+    private void StartQuest()
+    {
+        if (QuestController.Instance._activeQuest.questNumber == 8)
+        {
+            InitCard();
+            greenCardHint.GetComponent<MeshRenderer>().material.SetFloat("_OutlineWidth", 1f);
+            if (greenCardHint.GetComponent<Animator>())
+                greenCardHint.GetComponent<Animator>().SetBool("Blinked", true);
+        }
+    }
+    private void CardHintDisabler()
+    {
+        if (QuestController.Instance._activeQuest != null && QuestController.Instance._activeQuest.questNumber == 1)
+        {
+            greenCardHint.GetComponent<Animator>().SetBool("Blinked", false);
+            greenCardHint.GetComponent<MeshRenderer>().material.SetFloat("_OutlineWidth", 0f);   
+        }
+
+    }
+}
