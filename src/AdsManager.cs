@@ -23,7 +23,8 @@ public enum RewardedState
     backToDay,
     levelOneRestart,
     skipQuest,
-    Hint
+    Hint,
+    Shop
 }
 
 public class AdsManager : MonoBehaviour

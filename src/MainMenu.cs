@@ -45,6 +45,7 @@ public class MainMenu : MonoBehaviour
 
         _noAdsPanel = GameObject.Find("NoAdsPanel");
         _noAdsPanel.SetActive(false);
+        AudioController.Instance.SetMusic(GameState.Menu);
     }
 
     void OpenNoAdsPanel()

@@ -32,11 +32,19 @@ public class ShopController : MonoBehaviour
     private void OnEnable()
     {
         AdsManager.OnRewardedCompleted += Get3Apples;
+        PlayerRaycaster.OnSeller += OnSeller;
     }
 
     private void OnDisable()
     {
         AdsManager.OnRewardedCompleted -= Get3Apples;
+        PlayerRaycaster.OnSeller -= OnSeller;
+    }
+
+    private void OnSeller()
+    {
+        UIElementsController.Instance.FindAndEnableCurrentInteractBtn(UIElementsController.Instance._shopButton);
+        UIElementsController.Instance.EnableInteractableOnEnabledInteractButton();
     }
 
     private void Start()

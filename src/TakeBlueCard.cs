@@ -49,7 +49,7 @@ public class TakeBlueCard : MonoBehaviour, IQuest
 
     private void CardHintDisabler()
     {
-        if (QuestController.Instance._activeQuest != null && QuestController.Instance._activeQuest.questNumber == 1)
+        if (QuestController.Instance._activeQuest != null && QuestController.Instance._activeQuest.questNumber == 7)
         {
             blueCardHint.GetComponent<Animator>().SetBool("Blinked", false);
             blueCardHint.GetComponent<MeshRenderer>().material.SetFloat("_OutlineWidth", 0f);           

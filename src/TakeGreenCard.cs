@@ -38,7 +38,7 @@ public class TakeGreenCard : MonoBehaviour
     }
     private void CardHintDisabler()
     {
-        if (QuestController.Instance._activeQuest != null && QuestController.Instance._activeQuest.questNumber == 1)
+        if (QuestController.Instance._activeQuest != null && QuestController.Instance._activeQuest.questNumber == 8)
         {
             greenCardHint.GetComponent<Animator>().SetBool("Blinked", false);
             greenCardHint.GetComponent<MeshRenderer>().material.SetFloat("_OutlineWidth", 0f);   

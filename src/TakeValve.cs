@@ -38,7 +38,7 @@ public class TakeValve : MonoBehaviour
     }
     private void CardHintDisabler()
     {
-        if (QuestController.Instance._activeQuest != null && QuestController.Instance._activeQuest.questNumber == 1)
+        if (QuestController.Instance._activeQuest != null && QuestController.Instance._activeQuest.questNumber == 9)
         {
             valveHintObj.GetComponent<Animator>().SetBool("Blinked", false);
             valveHintObj.GetComponent<MeshRenderer>().material.SetFloat("_OutlineWidth", 0f);

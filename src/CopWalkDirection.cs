@@ -1,0 +1,5 @@
+public enum CopWalkDirection
+{
+    Forward,
+    Back
+}

@@ -1,0 +1,10 @@
+public enum EnemyState
+{
+    None,
+    Waiting,
+    MoveToWayPoint,
+    MoveToNoise,
+    RunToPoint,
+    Pursuit,
+    Dizzy
+}

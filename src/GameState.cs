@@ -1,0 +1,7 @@
+public enum GameState
+{
+    Menu,
+    Day,
+    Night,
+    HouseNight
+}

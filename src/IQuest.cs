@@ -1,0 +1,4 @@
+public interface IQuest
+{
+    void FinishQuest();
+}

@@ -1,0 +1,5 @@
+public interface IWeapon
+{
+    void Recharge();
+    void NextShot();
+}

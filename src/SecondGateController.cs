@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Marks the night gate's doors.
+/// </summary>
+public class SecondGateController : MonoBehaviour
+{
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SettingsController : MonoBehaviour
+{
+    public GameObject SettingsPanel;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class Shocker : MonoBehaviour, IWeapon
+{
+    public void Recharge() { }
+
+    public void NextShot() { }
+}

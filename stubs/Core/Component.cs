@@ -1,0 +1,67 @@
+// Stand-in for UnityEngine's Component, Behaviour and MonoBehaviour (plain, for running the scripts outside Unity).
+using System;
+using System.Collections;
+
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        [NonSerialized] GameObject _gameObject;
+
+        public GameObject gameObject { get { return _gameObject; } internal set { _gameObject = value; } }
+        public Transform transform => _gameObject.transform;
+        public string tag { get { return _gameObject.tag; } set { _gameObject.tag = value; } }
+        public override string name { get { return _gameObject.name; } set { _gameObject.name = value; } }
+
+        public bool CompareTag(string tag) => _gameObject.tag == tag;
+        public T GetComponent<T>() => _gameObject.GetComponent<T>();
+        public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
+        public T GetComponentInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentInChildren<T>(includeInactive);
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentsInChildren<T>(includeInactive);
+        public T GetComponentInParent<T>(bool includeInactive = false) => _gameObject.GetComponentInParent<T>(includeInactive);
+
+        // Built-in per-frame work: once a frame after Update and the coroutines, before LateUpdate.
+        internal virtual void EngineUpdate() { }
+        internal virtual void EngineOnDestroy() { }
+    }
+
+    public class Behaviour : Component
+    {
+        bool _enabled = true;
+
+        public bool enabled
+        {
+            get { return _enabled; }
+            set
+            {
+                if (_enabled == value) return;
+                _enabled = value;
+                if (this is MonoBehaviour mb) EngineHost.EnabledChanged(mb);
+            }
+        }
+
+        public bool isActiveAndEnabled => _enabled && gameObject.activeInHierarchy;
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        [NonSerialized] internal bool awoken, onEnableCalled, started;
+
+        public static void print(object message) => Debug.Log(message);
+
+        public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartCoroutine(this, routine, null);
+        public Coroutine StartCoroutine(string methodName) =>
+            EngineHost.StartCoroutine(this, EngineHost.Call(this, methodName, null) as IEnumerator, methodName);
+        public void StopCoroutine(Coroutine routine) => EngineHost.StopCoroutines(this, c => c == routine);
+        public void StopCoroutine(IEnumerator routine) => EngineHost.StopCoroutines(this, c => c.root == routine);
+        public void StopCoroutine(string methodName) => EngineHost.StopCoroutines(this, c => c.methodName == methodName);
+        public void StopAllCoroutines() => EngineHost.StopCoroutines(this, c => true);
+
+        public void Invoke(string methodName, float time) => EngineHost.AddInvoke(this, methodName, time, -1f);
+        public void InvokeRepeating(string methodName, float time, float repeatRate) => EngineHost.AddInvoke(this, methodName, time, repeatRate);
+        public void CancelInvoke() => EngineHost.invokes.RemoveAll(i => ReferenceEquals(i.owner, this));
+        public void CancelInvoke(string methodName) => EngineHost.invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.method == methodName);
+        public bool IsInvoking() => EngineHost.invokes.Exists(i => ReferenceEquals(i.owner, this));
+        public bool IsInvoking(string methodName) => EngineHost.invokes.Exists(i => ReferenceEquals(i.owner, this) && i.method == methodName);
+    }
+}
