@@ -208,6 +208,8 @@ public static class LevelScene
         pc._isWalkingLimit = 0.7f;
         pc.standmask = 1;                               // Default: a roof blocks standing up
         pc.sitShift = new Vector3(0f, 0.35f, 0f);
+        pc.throwForce = 8f;                             // a hard throw lands loud (noise 3), a soft one quiet
+        pc.stickybulletSpeed = 20f;                     // sticky bullets are the items (mass 1): 20 units/s
         pc.CryoBulletPrefab = BulletPrefab("CryoBullet", false);
         pc.LightningBulletPrefab = BulletPrefab("LightningBullet", true);
         pc.StickyBulletPrefab = (GameObject)Resources.Load("InventoryItems/StickyBullet");
@@ -219,7 +221,9 @@ public static class LevelScene
     {
         var go = Prefab(name);
         Add<SphereCollider>(go).radius = 0.1f;
-        Add<Rigidbody>(go).useGravity = false;
+        var rb = Add<Rigidbody>(go);
+        rb.useGravity = false;
+        rb.mass = 100f;                                 // the shots' impulses (2000, the turret's 1000) give 20 and 10 units/s
         Add<MeshRenderer>(go);
         Add<Bullet>(go).IsShockBullet = shock;
         return go;

@@ -3,6 +3,14 @@ using UnityEngine;
 public class TakeGreenCard : MonoBehaviour
 {
     public GameObject greenCardHint;
+    void OnTriggerEnter(Collider other)
+    {
+        if (other.transform == PlayerController._playerTransform && QuestController.Instance._activeQuest != null && QuestController.Instance._activeQuest.questNumber == 8)
+        {
+            FinishQuest();
+        }
+    }
+
     public void FinishQuest()
     {
         AdHintsController.Instance.DisableGlasses();

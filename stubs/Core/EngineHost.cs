@@ -399,14 +399,20 @@ namespace UnityEngine
                     try { c.EngineUpdate(); } catch (Exception e) { LogException(e); }
             Broadcast("LateUpdate");
             RunCoroutines(true);
-            foreach (var d in pendingDestroy.ToArray())
-                if (d.Item2 <= Time.timeD) { Remove(pendingDestroy, d); DestroyNow(d.Item1); }
+            FlushDestroys();
             if (pendingScene != null)
             {
                 var s = pendingScene;
                 pendingScene = null;
                 LoadNow(s);
             }
+        }
+
+        // Also right after a scene's Awake calls: what destroys itself in Awake gets no Start.
+        static void FlushDestroys()
+        {
+            foreach (var d in pendingDestroy.ToArray())
+                if (d.Item2 <= Time.timeD) { Remove(pendingDestroy, d); DestroyNow(d.Item1); }
         }
 
         static void Broadcast(string method)
@@ -440,6 +446,7 @@ namespace UnityEngine
             finally { building = false; }
             for (int i = 0; i < components.Count; i++)
                 if (components[i] is MonoBehaviour mb && !mb.awoken) Wake(mb);
+            FlushDestroys();
         }
     }
 }

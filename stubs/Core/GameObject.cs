@@ -47,6 +47,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             if (type == typeof(RectTransform)) { EnsureRectTransform(); return transform; }
+            if (typeof(UnityEngine.EventSystems.UIBehaviour).IsAssignableFrom(type)) EnsureRectTransform();
             var c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
             components.Add(c);

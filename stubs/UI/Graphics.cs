@@ -8,11 +8,7 @@ namespace UnityEngine.UI
         public Color color = Color.white;
         public bool raycastTarget = true;
 
-        // AddComponent of a UIBehaviour makes the transform a RectTransform; ensured here too.
-        public RectTransform rectTransform
-        {
-            get { gameObject.EnsureRectTransform(); return transform as RectTransform; }
-        }
+        public RectTransform rectTransform => transform as RectTransform;
     }
 
     public class Image : Graphic
