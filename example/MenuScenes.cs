@@ -87,6 +87,7 @@ public static class MenuScenes
         var go = Obj("AudioController");
         var audio = Add<AudioController>(go);
         audio.mainSource = Add<AudioSource>(Obj("Music", go.transform));
+        audio.mainSource.loop = true;                // the music source loops, as the scene sets it
         audio.SoundSources = new[]
         {
             Add<AudioSource>(Obj("Sound1", go.transform)),
