@@ -1,0 +1,199 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static SceneKit;
+using CnControls;
+
+// Jobs 22 Shop, 23 Ads, 24 Ad hints, 31 Game over, 32 Sound, 35 Small parts.
+public class ShopAdsTests : GameTest
+{
+    static Button Btn(string name) => GameObject.Find(name).GetComponent<Button>();
+    static string Popup => UIElementsController.Instance.PopupText.text;
+    static int Apples => Inventory._inventory.Apples.Count;
+    static bool Logged(string part) => EngineHost.Log.Any(l => l.Contains(part));
+    static string[] Held() => Inventory._inventory._slotData._slots.Select(s => s._name + s.CollectableNumber).ToArray();
+
+    static void StandAt(float x, float z)
+    {
+        PlayerController._playerTransform.position = new Vector3(x, 0.75f, z);
+        EngineHost.Step(2);
+    }
+
+    static ShopController OpenShop()
+    {
+        Load("SimpleGameLevel", 3);
+        StandAt(-8f, 6f);                                   // facing the seller
+        Click(UIElementsController.Instance._shopButton);
+        return Object.FindObjectOfType<ShopController>();
+    }
+
+    static void Reward(Button adButton) { Click(adButton); EngineHost.Step(2); }
+
+    [Fact]
+    public void SellerShopSellsForApplesAndRewardedAdGivesThree()
+    {
+        Load("SimpleGameLevel", 3);
+        var shopButton = UIElementsController.Instance._shopButton;
+        Assert.False(shopButton.gameObject.activeSelf);
+        StandAt(-8f, 6f);
+        Assert.True(shopButton.gameObject.activeSelf && shopButton.interactable);
+        Click(shopButton);
+        var shop = Object.FindObjectOfType<ShopController>();
+        Assert.True(shop.ShopPanel.activeSelf);
+        Assert.Equal("2", shop.PriceText.text);
+
+        Click(shop.BuyButton);
+        Assert.Equal("Not enough apples!", shop.MessageText.text);
+        Click(shop.AdsButton);
+        Assert.Equal(0f, Time.timeScale);
+        EngineHost.Step(2);
+        Assert.Equal(3, Apples);
+        Assert.True(Logged("-ad_rewarded_show-ch1"));
+        Click(shop.BuyButton);
+        Assert.Equal(new[] { "Apple1", "Battery1" }, Held());
+        Assert.Equal("Item purchased", Popup);
+
+        Click(shop.RightArrowButton);
+        Assert.Equal("5", shop.PriceText.text);
+        Click(shop.AppleShopBtn);
+        Click(shop.AppleBuyBtn);
+        EngineHost.Step(2);
+        Assert.True(Logged("purchase of apples_pack declined"));
+        Assert.Equal(1, Apples);
+    }
+
+    [Theory]
+    [InlineData(1, "StickyGun0", 0)]
+    [InlineData(2, "StickyBullet1", 4)]
+    [InlineData(3, "SoundTrap1", 2)]
+    public void ShopItemsCostTheirPrice(int index, string item, int applesLeft)
+    {
+        var shop = OpenShop();
+        Reward(shop.AdsButton);
+        Reward(shop.AdsButton);                            // 3 + 2: the cap stops the third apple
+        Assert.Equal(5, Apples);
+        for (int i = 0; i < index; i++) Click(shop.RightArrowButton);
+        Click(shop.BuyButton);
+        Assert.Equal(applesLeft, Apples);
+        Assert.Contains(item, Held());
+    }
+
+    [Fact]
+    public void ShopKeepsCapsAndArrowBounds()
+    {
+        var shop = OpenShop();
+        Reward(shop.AdsButton);
+        Reward(shop.AdsButton);
+        Assert.Equal("Inventory is full", Popup);
+        Click(shop.RightArrowButton);
+        Click(shop.RightArrowButton);                      // sticky bullets, 1 apple each
+        for (int i = 0; i < 5; i++) Click(shop.BuyButton);
+        EngineHost.Step(1);
+        Assert.Equal(new[] { "StickyBullet5" }, Held());   // the apple slot went with the last apple
+
+        Reward(shop.AdsButton);
+        Click(shop.BuyButton);                             // a full stack refuses, the apples stay
+        Assert.Equal("Inventory is full", Popup);
+        Assert.Equal(new[] { "StickyBullet5", "Apple3" }, Held());
+
+        PlayerPrefs.SetInt("NoAds", 1);                    // no caps with NoAds
+        Click(shop.BuyButton);
+        Reward(shop.AdsButton);
+        Reward(shop.AdsButton);
+        Assert.Equal(new[] { "StickyBullet6", "Apple8" }, Held());
+
+        for (int i = 0; i < 3; i++) Click(shop.RightArrowButton);
+        Assert.Equal("3", shop.PriceText.text);
+        for (int i = 0; i < 5; i++) Click(shop.LeftArrowButton);
+        Assert.Equal("2", shop.PriceText.text);
+        Assert.Equal(0f, shop.Content.anchoredPosition.x);
+    }
+
+    [Fact]
+    public void InterstitialAtLevelStartPausesUntilClosed()
+    {
+        SceneController.fromGame = false;
+        Load("SimpleGameLevel");
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Equal(0f, AudioListener.volume);
+        Assert.True(Logged("-ad_inter_show-ch1"));
+        EngineHost.Step(1);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(1f, AudioListener.volume);
+    }
+
+    [Theory]
+    [InlineData(true, false)]
+    [InlineData(false, true)]
+    public void NoInterstitialFromGameOrWithNoAds(bool fromGame, bool noAds)
+    {
+        PlayerPrefs.SetInt("NoAds", noAds ? 1 : 0);
+        SceneController.fromGame = fromGame;
+        Load("SimpleGameLevel");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(Logged("interstitial shown"));
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void BannerShowsAndSendsItsEventsUnlessNoAds(bool noAds)
+    {
+        AdinCube.Banner.Hide();
+        PlayerPrefs.SetInt("NoAds", noAds ? 1 : 0);
+        Load("MainMenu");
+        Click(Btn("Play"));
+        AdinCube.Banner.Click();
+        Assert.Equal(!noAds, Logged("banner shown"));
+        Assert.Equal(!noAds, Logged("-ad_load_show-loading_screen"));
+        Assert.Equal(!noAds, Logged("-ad_load_press-loading_screen"));
+    }
+
+    static bool Blinks(GameObject go) => go.GetComponent<Animator>().GetBool("Blinked");
+
+    static AdHintsController StartQuest0()
+    {
+        PlayerPrefs.SetInt("Tutorial", 2);
+        SceneController.fromGame = true;
+        Load("SimpleGameLevel", 3);
+        Assert.Equal(0, QuestController.Instance._activeQuest.questNumber);
+        Click(Btn("TaskBtn"));
+        return AdHintsController.Instance;
+    }
+
+    [Fact]
+    public void WatchedHintAdBlinksTheQuestObjectUntilPickedUp()
+    {
+        var hints = StartQuest0();
+        Click(Btn("HintBtn"));
+        EngineHost.Step(2);
+        Assert.True(Blinks(hints.Box));
+
+        StandAt(8f, 4.5f);                                  // the box lies ahead: look down at it
+        CnInputManager.SetAxis("Vertical_M", -1f);
+        EngineHost.Step(20);
+        CnInputManager.SetAxis("Vertical_M", 0f);
+        EngineHost.Step(1);
+        Assert.Same(hints.Box, PlayerRaycaster._findedItem);
+        Click(Btn("PushPull"));
+        EngineHost.Step(1);
+        Assert.Same(hints.Box, PlayerController._objInHands);
+        Assert.False(Blinks(hints.Box));
+    }
+
+    [Fact]
+    public void RewardGoesOnlyToItsOwnState()
+    {
+        var hints = StartQuest0();
+        StandAt(-8f, 6f);
+        Click(UIElementsController.Instance._shopButton);
+        var shop = Object.FindObjectOfType<ShopController>();
+        Reward(shop.AdsButton);                            // the shop's ad: apples, no hint
+        Assert.Equal(3, Apples);
+        Assert.False(Blinks(hints.Box));
+        Reward(Btn("HintBtn"));                            // the hint's ad: a hint, no apples
+        Assert.True(Blinks(hints.Box));
+        Assert.Equal(3, Apples);
+    }
+}
