@@ -94,11 +94,11 @@ public static class MenuScenes
         };
         // Music by GameState: Menu, Day, Night, HouseNight.
         audio.mainSounds = new[] { Clip("MenuMusic"), Clip("DayMusic"), Clip("NightMusic"), Clip("HouseNightMusic") };
-        // Effects named after the Clips members (None gets its own entry in Start).
+        // Effects named after the Clips members (None gets its own entry in Start), half a second each.
         var names = Enum.GetNames(typeof(Clips));
         var clips = new System.Collections.Generic.List<AudioClip>();
         foreach (var n in names)
-            if (n != nameof(Clips.None)) clips.Add(Clip(n));
+            if (n != nameof(Clips.None)) clips.Add(AudioClip.Create(n, 0.5f));
         audio.clips = clips.ToArray();
     }
 

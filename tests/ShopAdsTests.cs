@@ -196,4 +196,115 @@ public class ShopAdsTests : GameTest
         Assert.True(Blinks(hints.Box));
         Assert.Equal(3, Apples);
     }
+
+    [Fact]
+    public void EventDoorEndsTheChapterWithVideoAndToMenu()
+    {
+        SceneController.fromGame = true;
+        Load("SimpleGameLevel", 3);
+        var over = Object.FindObjectOfType<GameOverHelper>();
+        StandAt(0f, 53.5f);                                 // facing the event door
+        Click(Btn("DoorInteract"));
+        EngineHost.Step(1);
+        Assert.True(PlayerController._playerController.chapterComplete);
+        Assert.True(Logged("-fs0-chapter_finish-ch1"));
+        Assert.False(over.crosspromo.activeSelf);
+        EngineHost.RunSeconds(5.5f);
+        Assert.True(over.crosspromo.activeSelf && over.Video.isPlaying);
+        Assert.Equal(Color.white, over.VideoImage.color);
+
+        Click(over.FacebookButton);
+        Assert.True(Logged("OpenURL: " + over.FBLink));
+        Click(over.ToMenu);
+        Assert.True(Logged("interstitial shown"));
+        EngineHost.Step(2);
+        Assert.Equal("MainMenu", SceneController.ActiveSceneName());
+    }
+
+    [Fact]
+    public void SoundsShareTwoSourcesAndStaySilentWhenOff()
+    {
+        Load("MainMenu");
+        var audio = AudioController.Instance;
+        Assert.Equal("MenuMusic", audio.mainSource.clip.name);
+        PlayerPrefs.SetInt("Tutorial", 2);
+        Load("SimpleGameLevel", 3);
+        Assert.Equal("DayMusic", audio.mainSource.clip.name);
+        var first = audio.SoundSources[0];
+        var second = audio.SoundSources[1];
+
+        LevelScene.AddDoor("TestDoor", new Vector3(0f, 1f, 1.5f));
+        EngineHost.Step(2);
+        Click(Btn("DoorInteract"));                          // the door's sound
+        Assert.True(first.isPlaying);
+        Assert.False(second.isPlaying);
+        Click(Btn("TaskBtn"));
+        Click(Btn("CloseTaskPanel"));                        // the button's sound, on the second source
+        Assert.True(second.isPlaying);
+
+        EngineHost.RunSeconds(2f);
+        audio.PlayTrapSound(AudioClip.Create("Warning", 0.5f));
+        audio.PlayTrapSound(AudioClip.Create("Effect", 3f));  // dropped: the second source is busy
+        Assert.False(first.isPlaying);
+        EngineHost.RunSeconds(1f);
+        Assert.False(second.isPlaying);
+
+        PlayerPrefs.SetInt("Sounds", 0);
+        Click(Btn("DoorInteract"));
+        audio.PlayTrapSound(AudioClip.Create("Warning", 0.5f));
+        Assert.False(first.isPlaying || second.isPlaying);
+    }
+
+    [Fact]
+    public void SmallPartsInTheLevel()
+    {
+        SceneController.fromGame = true;
+        Load("SimpleGameLevel", 3);
+        Assert.True(Logged("Failed to load AssetBundle!"));
+        StandAt(0f, -18f);
+        CnInputManager.SetAxis("Vertical", -0.5f);          // back into the map limits
+        EngineHost.RunSeconds(2f);
+        CnInputManager.SetAxis("Vertical", 0f);
+        Assert.Equal("I have to go the other way!!!", Popup);
+
+        var panel = UIImage("Panel", GameObject.Find("Canvas").transform).gameObject;
+        panel.AddComponent<HideUIPanel>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+        Assert.False(panel.activeSelf);
+    }
+
+    [Fact]
+    public void SmallPartsOnTheirOwn()
+    {
+        var apple = Obj("Apple");
+        Add<SpawnerWithDelay>(Obj("Spawner")).spawnObject = apple;
+        var mover = Add<Random_movement>(Obj("Mover")).transform;
+        var body = Add<Rigidbody>(Obj("Body"));
+        body.useGravity = false;
+        var meter = Add<VelocityMeter>(body.gameObject);
+        var shooter = Obj("Shooter");
+        shooter.transform.position = new Vector3(1f, 2f, 3f);
+        shooter.AddComponent<CoolShot>();
+        EngineHost.Step(1);
+        Assert.False(apple.activeSelf);
+        body.velocity = new Vector3(3f, 0f, 4f);
+        EngineHost.Step(1);
+        Assert.Equal(5f, meter._velocity, 3);
+        Vector3 step = mover.position;
+        EngineHost.Step(10);
+        Assert.Equal(0.5f, (mover.position - step).magnitude, 3);   // 0.05 a physics step
+        Assert.Equal(0f, Vector3.Angle(step, mover.position - step), 1);
+        Assert.Equal(0f, mover.position.y);
+
+        shooter.SendMessage("Shot");
+        var shot = Object.FindObjectsOfType<BoxCollider2D>().Single(c => c.name.EndsWith("(Clone)"));
+        Assert.Equal(shooter.transform.position, shot.transform.position);
+        Assert.True(shot.enabled);
+        EngineHost.Step(1);
+        Assert.False(shot.enabled);
+
+        EngineHost.RunSeconds(29f);                         // its delay: 30 to 60 s
+        Assert.False(apple.activeSelf);
+        EngineHost.RunSeconds(31f);
+        Assert.True(apple.activeSelf);
+    }
 }
