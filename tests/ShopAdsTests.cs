@@ -4,6 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 using static SceneKit;
 using CnControls;
+using UnityEngine.Purchasing;
 
 // Jobs 22 Shop, 23 Ads, 24 Ad hints, 31 Game over, 32 Sound, 35 Small parts.
 public class ShopAdsTests : GameTest
@@ -306,5 +307,28 @@ public class ShopAdsTests : GameTest
         Assert.False(apple.activeSelf);
         EngineHost.RunSeconds(31f);
         Assert.True(apple.activeSelf);
+    }
+
+    // A store that pays (tests only): the purchase goes straight to the listener.
+    class PayingStore : IPurchasingModule, IStoreController
+    {
+        IStoreListener listener;
+        public ProductCollection products { get; private set; }
+        public IStoreController CreateController(IStoreListener l, ProductCollection p) { listener = l; products = p; return this; }
+        public void InitiatePurchase(Product p) => listener.ProcessPurchase(new PurchaseEventArgs(p));
+        public void InitiatePurchase(string id) => InitiatePurchase(products.WithID(id));
+    }
+
+    [Fact]
+    public void PaidApplesStayWithinTheCap()
+    {
+        var shop = OpenShop();
+        Reward(shop.AdsButton);
+        UnityPurchasing.Initialize(Object.FindObjectOfType<MyPurchaseEvents>(),
+            ConfigurationBuilder.Instance(new PayingStore()).AddProduct("apples_pack", ProductType.Consumable));
+        Click(shop.AppleShopBtn);
+        Click(shop.AppleBuyBtn);
+        Assert.Equal(5, Apples);
+        Assert.Equal("Inventory is full", Popup);
     }
 }
