@@ -66,9 +66,9 @@ public static class LevelScene
         var blueCard = Placeholder("BlueCard", new Vector3(5f, 1f, 48f));
         Add<TakeBlueCard>(Trigger("TakeBlueCard", new Vector3(5f, 1f, 48f), new Vector3(2f, 3f, 2f)));
         var greenCard = Placeholder("GreenCard", new Vector3(8f, 1f, 48f));
-        Add<TakeGreenCard>(greenCard);
+        Add<TakeGreenCard>(Trigger("TakeGreenCard", new Vector3(8f, 1f, 48f), new Vector3(2f, 3f, 2f)));
         var valve = Placeholder("Valve", new Vector3(11f, 1f, 48f));
-        Add<TakeValve>(valve);
+        Add<TakeValve>(Trigger("TakeValve", new Vector3(11f, 1f, 48f), new Vector3(2f, 3f, 2f)));
         var glass5 = AddGlass("BrokenGlass (1)", new Vector3(8f, 1.5f, 40f));
         var glass6 = AddGlass("BrokenGlass (4)", new Vector3(-8f, 1.5f, 40f));
         var link = Add<OffMeshLink>(Obj("WindowLink"));
