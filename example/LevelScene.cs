@@ -115,7 +115,7 @@ public static class LevelScene
         Add<AppleSpawner>(spawner).ApplePrefab = (GameObject)Resources.Load("InventoryItems/Apple");
         Add<LoadFromFile>(Obj("LoadFromFile"));
 
-        // The neighbor and his chapter points (parents "1" and "2"), the cop and his points, the probe, a turret.
+        // The neighbor and his chapter points (parents "1" and "2"), the cop, his points and zone, the probe, a turret.
         var points = Obj("EnemyPoints");
         for (int chapter = 1; chapter <= 2; chapter++)
         {
@@ -135,6 +135,7 @@ public static class LevelScene
             Obj("CopPoint" + (i + 1), copPoints.transform).transform.position = new Vector3(-25f, 0f, -10f + 10f * i);
         Add<CopNavPoints>(copPoints);
         BuildCop(new Vector3(-25f, 0f, -10f));
+        Trigger("DangerousZone", new Vector3(-25f, 1.5f, 0f), new Vector3(10f, 3f, 30f)).tag = "DangerousZone";
         BuildProbe(player.gameObject, new Vector3(20f, 0f, 30f));
         BuildTurret(new Vector3(20f, 1f, 50f));
 
