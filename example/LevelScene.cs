@@ -193,7 +193,7 @@ public static class LevelScene
         Add<GlowEffect>(camGo).enabled = false;
         Add<PlayerRaycaster>(camGo)._layerMask = ~((1 << PlayerLayer) | (1 << IgnoreRaycast));
         Obj("ItemPlace", camGo.transform).transform.localPosition = new Vector3(0.3f, -0.3f, 0.6f);
-        Obj("BulletPlace", camGo.transform).transform.localPosition = new Vector3(0f, -0.1f, 0.5f);
+        Obj("BulletPlace", camGo.transform).transform.localPosition = new Vector3(0.15f, -0.25f, 0.5f); // off the aim ray
         Obj("GunPlace", camGo.transform).transform.localPosition = new Vector3(0.25f, -0.25f, 0.4f);
 
         var kid = Obj("kid", go.transform);

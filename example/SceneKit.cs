@@ -82,7 +82,7 @@ public static class SceneKit
 
     public static AudioClip Clip(string name)
     {
-        var clip = new AudioClip();
+        var clip = new AudioClip(name, 1f);                 // a blank second, so a played sound shows as playing
         clip.name = name;
         return clip;
     }
