@@ -101,28 +101,22 @@ public class MyPurchaseEvents : MonoBehaviour, IStoreListener
         }
     }
 
-    // As the shop's rewarded apples: each goes into the inventory while there is room.
+    // As the shop's rewarded apples: each goes into the inventory until it is full (AddToInv says so).
     private void AddApples()
     {
         if (!Inventory._inventory) return;
 
         for (int i = 0; i < Constants.ApplesPack; i++)
         {
-            if (!Settings.NoAds && Inventory._inventory.Apples.Count >= Constants.InventoryLimit)
-            {
-                UIElementsController.Instance.ShowPopup("Inventory is full");
-                return;
-            }
             InventoryItem apple = Instantiate(Resources.Load<InventoryItem>("InventoryItems/Apple"), PlayerController._playerTransform);
             apple.transform.localPosition = Vector3.zero;
             apple.gameObject.SetActive(false);
-            if (Inventory._inventory.AddToInv(apple))
-                Inventory._inventory.Apples.Add(apple);
-            else
+            if (!Inventory._inventory.AddToInv(apple))
             {
-                UIElementsController.Instance.ShowPopup("Inventory is full");
+                Destroy(apple.gameObject);
                 return;
             }
+            Inventory._inventory.Apples.Add(apple);
         }
     }
 }
