@@ -55,7 +55,6 @@ public static class AdinCube
             ready = false;
             shown = true;
             Debug.Log("AdinCube: interstitial shown");
-            AdinCubeInterstitialEventManager.RaiseShown();
             VendorCallbacks.NextFrame(Close);
         }
 
@@ -115,7 +114,6 @@ public static class AdinCube
         {
             IsShown = true;
             Debug.Log("AdinCube: banner shown");
-            AdinCubeBannerEventManager.RaiseShown();
         }
 
         public static void Hide()
@@ -123,7 +121,6 @@ public static class AdinCube
             if (!IsShown) return;
             IsShown = false;
             Debug.Log("AdinCube: banner hidden");
-            AdinCubeBannerEventManager.RaiseHidden();
         }
 
         // Host-facing: the player taps the banner (nothing when no banner is up).
@@ -138,10 +135,8 @@ public static class AdinCube
 
 public static class AdinCubeInterstitialEventManager
 {
-    public static event Action OnAdShown;
     public static event Action OnAdHidden;
 
-    internal static void RaiseShown() { OnAdShown?.Invoke(); }
     internal static void RaiseHidden() { OnAdHidden?.Invoke(); }
 }
 
@@ -156,11 +151,7 @@ public static class AdinCubeRewardedEventManager
 
 public static class AdinCubeBannerEventManager
 {
-    public static event Action OnAdShown;
-    public static event Action OnAdHidden;
     public static event Action OnAdClicked;
 
-    internal static void RaiseShown() { OnAdShown?.Invoke(); }
-    internal static void RaiseHidden() { OnAdHidden?.Invoke(); }
     internal static void RaiseClicked() { OnAdClicked?.Invoke(); }
 }
