@@ -216,6 +216,24 @@ public class QuestTests : GameTest
         Assert.All(EnemyPoints.PointsList, p => Assert.Equal(chapter.ToString(), p.parent.name));
     }
 
+    // The card and valve quests' objects blink until something is taken into the hands during that quest.
+    [Theory]
+    [InlineData(7, "BlueCard")]
+    [InlineData(8, "GreenCard")]
+    [InlineData(9, "Valve")]
+    public void QuestObjectStopsBlinkingWhenSomethingIsTaken(int quest, string name)
+    {
+        Level(quest, 2);
+        var blink = GameObject.Find(name).GetComponent<Animator>();
+        Assert.True(blink.GetBool("Blinked"));
+        var cam = PlayerController._firstPersonController.m_Camera.transform;
+        LevelScene.AddMapObj("Crate", cam.position + cam.forward * 1.5f);
+        EngineHost.Step(2);
+        Click(UI._pushPullButton);
+        EngineHost.Step();
+        Assert.False(blink.GetBool("Blinked"));
+    }
+
     [Fact]
     public void GlobeDiscoversTheMapThatTheSecretQuestNeeds()
     {
