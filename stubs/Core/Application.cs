@@ -9,7 +9,6 @@ namespace UnityEngine
         public static string dataPath => Path.Combine(Directory.GetCurrentDirectory(), "Data");
         public static string version => "1.0";
         public static string identifier => "com.example.game";
-        public static bool isEditor => false;
 
         public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
 

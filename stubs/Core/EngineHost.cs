@@ -359,9 +359,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void AddInvoke(MonoBehaviour mb, string method, float time, float repeat) =>
-            invokes.Add(new PendingInvoke { owner = mb, method = method, due = Time.timeD + time, repeat = repeat });
-
         static void RunInvokes()
         {
             foreach (var i in invokes.ToArray())

@@ -14,7 +14,6 @@ namespace UnityEngine
         [NonSerialized] string _name = "";
 
         public virtual string name { get { return _name; } set { _name = value; } }
-        public int GetInstanceID() => id;
         public override string ToString() => name + " (" + GetType().FullName + ")";
 
         // Unity's null rule: a destroyed object equals null and is false.
@@ -30,7 +29,6 @@ namespace UnityEngine
         public override int GetHashCode() => id;
 
         public static void Destroy(Object obj, float t = 0f) => EngineHost.DestroyLater(obj, t);
-        public static void DestroyImmediate(Object obj) => EngineHost.DestroyNow(obj);
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -75,12 +73,8 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object => Clone(original, null, false, false, default, default);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Clone(original, parent, false, false, default, default);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
-            Clone(original, parent, worldPositionStays, false, default, default);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             Clone(original, null, true, true, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-            Clone(original, parent, true, true, position, rotation);
 
         static T Clone<T>(T original, Transform parent, bool worldStays, bool place, Vector3 pos, Quaternion rot) where T : Object
         {

@@ -23,19 +23,9 @@ namespace UnityStandardAssets.CrossPlatformInput
             _up.Add(name);
         }
 
-        public static bool GetButton(string name)
-        {
-            return _held.Contains(name);
-        }
-
         public static bool GetButtonDown(string name)
         {
             return _down.Remove(name);
-        }
-
-        public static bool GetButtonUp(string name)
-        {
-            return _up.Remove(name);
         }
     }
 }

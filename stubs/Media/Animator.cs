@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum AvatarIKGoal { LeftFoot = 0, RightFoot = 1, LeftHand = 2, RightHand = 3 }
+    public enum AvatarIKGoal { LeftHand = 2, RightHand = 3 }
 
     // Keeps its bool and float parameters and the IK values it is given; no animation is played.
     // Each frame it sends OnAnimatorIK(0) to its object's behaviours.
@@ -43,6 +43,5 @@ namespace UnityEngine
     {
         public bool isPlaying => false;
         public bool Play() => true;
-        public void Stop() { }
     }
 }

@@ -24,7 +24,6 @@ namespace UnityEngine
         bool _playing;
 
         public AudioClip clip { get; set; }
-        public float volume { get; set; } = 1f;
         public bool loop { get; set; }
 
         public bool isPlaying =>

@@ -4,7 +4,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView { get; set; } = 60f;
-        public float orthographicSize { get; set; } = 5f;
 
         // The first active, enabled camera tagged "MainCamera".
         public static Camera main

@@ -7,13 +7,11 @@ namespace UnityEngine
     {
         readonly Dictionary<string, float> _floats = new Dictionary<string, float>();
 
-        public Color color { get; set; } = Color.white;
         public Texture mainTexture { get; set; }
 
         public Material() { }
 
         public void SetFloat(string name, float value) => _floats[name] = value;
-        public float GetFloat(string name) => _floats.TryGetValue(name, out float v) ? v : 0f;
     }
 
     public class Renderer : Component

@@ -20,11 +20,5 @@ namespace UnityEngine.Video
             if (_prepareFrame < 0) _prepareFrame = Time.frameCount;
             isPlaying = true;
         }
-
-        public void Stop()
-        {
-            isPlaying = false;
-            _prepareFrame = -1;
-        }
     }
 }

@@ -65,7 +65,7 @@ namespace UnityEngine
         }
     }
 
-    public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
+    public enum CollisionFlags { None = 0, Below = 4 }
 
     // Moves by Move(motion) with no collision response except the floor: y = 0 or the top of a
     // non-trigger collider under it.
@@ -117,21 +117,9 @@ namespace UnityEngine
         }
     }
 
-    // 2D collider: kept plain (size, offset, bounds in the x-y plane), no 2D physics.
+    // 2D collider: kept plain (its size), no 2D physics.
     public class BoxCollider2D : Behaviour
     {
         public Vector2 size { get; set; } = Vector2.one;
-        public Vector2 offset { get; set; } = Vector2.zero;
-        public bool isTrigger { get; set; }
-
-        public Bounds bounds
-        {
-            get
-            {
-                Vector3 s = transform.lossyScale;
-                Vector3 c = transform.position + new Vector3(offset.x * s.x, offset.y * s.y, 0f);
-                return new Bounds(c, new Vector3(Mathf.Abs(size.x * s.x), Mathf.Abs(size.y * s.y), 0f));
-            }
-        }
     }
 }

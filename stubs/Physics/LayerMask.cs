@@ -14,8 +14,6 @@ namespace UnityEngine
 
         int _mask;
 
-        public int value { get => _mask; set => _mask = value; }
-
         public static implicit operator int(LayerMask mask) => mask._mask;
         public static implicit operator LayerMask(int value) => new LayerMask { _mask = value };
 
@@ -24,8 +22,6 @@ namespace UnityEngine
         {
             if (layer >= 0 && layer < 32) _names[layer] = name;
         }
-
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? _names[layer] ?? "" : "";
 
         public static int NameToLayer(string layerName)
         {

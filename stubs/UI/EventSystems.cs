@@ -21,7 +21,6 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public Vector2 position;   // screen position of the pointer
         public Vector2 delta;      // pointer movement since the last event (a swipe's speed)
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
@@ -29,8 +28,8 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    public interface IPointerClickHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IPointerExitHandler { void OnPointerExit(PointerEventData eventData); }
+    public interface IPointerClickHandler { }
+    public interface IPointerDownHandler { }
+    public interface IPointerUpHandler { }
+    public interface IPointerExitHandler { }
 }

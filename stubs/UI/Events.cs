@@ -20,11 +20,6 @@ namespace UnityEngine.Events
             _listeners.RemoveAll(l => l == call);
         }
 
-        public void RemoveAllListeners()
-        {
-            _listeners.Clear();
-        }
-
         public void Invoke()
         {
             // A copy, so listeners may add or remove listeners while being called.

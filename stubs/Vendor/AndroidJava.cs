@@ -23,17 +23,6 @@ namespace UnityEngine
             return Result<T>(methodName);
         }
 
-        public void CallStatic(string methodName, params object[] args)
-        {
-            Debug.Log("AndroidJavaObject: " + className + "." + methodName);
-        }
-
-        public T CallStatic<T>(string methodName, params object[] args)
-        {
-            Debug.Log("AndroidJavaObject: " + className + "." + methodName);
-            return Result<T>(methodName);
-        }
-
         public T GetStatic<T>(string fieldName)
         {
             Debug.Log("AndroidJavaObject: " + className + "." + fieldName);
