@@ -1,5 +1,5 @@
 // Stand-in for the Unity player loop: object registry, lifecycle messages by reflection, frame loop, coroutines,
-// Invoke, deferred Destroy and scene loading, with the host API that the example and the tests drive.
+// deferred Destroy and scene loading, with the host API that the example and the tests drive.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -38,7 +38,7 @@ namespace UnityEngine
         {
             foreach (var go in sceneObjects.ToArray())
                 if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
-            sceneObjects.Clear(); components.Clear(); coroutines.Clear(); invokes.Clear(); pendingDestroy.Clear();
+            sceneObjects.Clear(); components.Clear(); coroutines.Clear(); pendingDestroy.Clear();
             resources.Clear(); blankSprites.Clear();
             pendingScene = null;
             activeScene = default;
@@ -64,7 +64,6 @@ namespace UnityEngine
         internal static readonly List<GameObject> sceneObjects = new List<GameObject>();
         internal static readonly List<Component> components = new List<Component>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal static readonly List<PendingInvoke> invokes = new List<PendingInvoke>();
         internal static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
         internal static readonly Dictionary<string, Sprite> blankSprites = new Dictionary<string, Sprite>();
         static readonly List<Tuple<Object, double>> pendingDestroy = new List<Tuple<Object, double>>();
@@ -73,14 +72,6 @@ namespace UnityEngine
         internal static string pendingScene;
         internal static Scene activeScene;
         static bool building;
-
-        internal sealed class PendingInvoke
-        {
-            internal MonoBehaviour owner;
-            internal string method;
-            internal double due;
-            internal float repeat;
-        }
 
         internal static void AddLog(string line)
         {
@@ -276,14 +267,13 @@ namespace UnityEngine
             if (c is MonoBehaviour mb)
             {
                 StopCoroutines(mb, r => true);
-                invokes.RemoveAll(i => ReferenceEquals(i.owner, mb));
                 if (mb.awoken) Message(mb, "OnDestroy");
             }
             try { c.EngineOnDestroy(); } catch (Exception e) { LogException(e); }
             c.destroyed = true;
         }
 
-        // ---- coroutines and Invoke ----
+        // ---- coroutines ----
 
         internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, string methodName)
         {
@@ -359,17 +349,6 @@ namespace UnityEngine
             }
         }
 
-        static void RunInvokes()
-        {
-            foreach (var i in invokes.ToArray())
-            {
-                if (Time.timeD < i.due || !invokes.Contains(i)) continue;
-                if (i.repeat > 0f) i.due += i.repeat;
-                else invokes.Remove(i);
-                Call(i.owner, i.method, null);
-            }
-        }
-
         // ---- the frame ----
 
         static bool Runs(MonoBehaviour mb) => mb.started && !mb.destroyed && mb.enabled && mb.gameObject.activeInHierarchy;
@@ -390,7 +369,6 @@ namespace UnityEngine
             }
             Broadcast("Update");
             RunCoroutines(false);
-            RunInvokes();
             foreach (var c in components.ToArray())
                 if (!c.destroyed && c.gameObject.activeInHierarchy && (!(c is Behaviour b) || b.enabled))
                     try { c.EngineUpdate(); } catch (Exception e) { LogException(e); }
