@@ -132,9 +132,6 @@ public class ProbeAI : MonoBehaviour
                     if (CanSeePlayer() == false)
                     {
                         SwitchToDefault();
-                        // yield break ends this coroutine, so from here on the probe no longer
-                        // sets destinations or picks waypoints.
-                        yield break;
                     }
                     yield return null;
                 }

@@ -18,6 +18,7 @@ public class QuestController : MonoBehaviour
 
     public List<FetchQuest> _questList = new List<FetchQuest>();
     public Quest _activeQuest;
+    private GameState _music;
 
     private void Awake()
     {
@@ -60,6 +61,13 @@ public class QuestController : MonoBehaviour
     {
         _activeQuest = quest;
         PlayerPrefs.SetInt("CurrentQuest", quest.questNumber);
+        // Quests 6-9 of the night are inside the house.
+        GameState music = PlayerPrefs.GetInt("currentChapter") != 2 ? GameState.Day : quest.questNumber > 5 ? GameState.HouseNight : GameState.Night;
+        if (music != _music)
+        {
+            _music = music;
+            AudioController.Instance.SetMusic(music);
+        }
         UIElementsController.Instance._taskText.text = quest.GetObjective();
         if (show)
         {
@@ -90,6 +98,7 @@ public class QuestController : MonoBehaviour
     public void InitQuestStart()
     {
         int quest = PlayerPrefs.GetInt("CurrentQuest");
+        if (_activeQuest != null && _activeQuest.questNumber == quest) return;
         if (PlayerPrefs.GetInt("currentChapter") == 2)
         {
             UIElementsController.Instance.EnableChapterChangePanel(true, true, chapter => StartChapter(chapter, quest));
@@ -103,7 +112,6 @@ public class QuestController : MonoBehaviour
     private void StartChapter(int chapter, int quest)
     {
         InitPoints();
-        AudioController.Instance.SetMusic(chapter == 2 ? GameState.Night : GameState.Day);
         StartQuest(_questList[quest], true);
     }
 

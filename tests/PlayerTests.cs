@@ -87,6 +87,9 @@ public class PlayerTests : GameTest
         EngineHost.RunSeconds(2.5f);
         Assert.True(QuestController.Instance._activeQuest.questNumber == 0 && t.taskListHint.gameObject.activeSelf);
         Assert.Equal(Constants.Quests[0].Objective, UIElementsController.Instance._taskText.text);
+        Click(Btn("TaskBtn"));
+        EngineHost.RunSeconds(4f);  // the first quest starts once: the closed hint stays closed
+        Assert.True(!t.taskListHint.gameObject.activeSelf && UIElementsController.Instance.PopupText.text == "");
     }
 
     [Fact]

@@ -176,6 +176,7 @@ public class QuestTests : GameTest
         Assert.True(Vector3.Distance(new Vector3(0f, 0.75f, 0f), PlayerController._playerTransform.position) < 0.01f);
 
         Walk(0f, 42f); Is(6);                                          // into the house
+        Assert.Equal("HouseNightMusic", Music);
         Walk(0f, 48f); Is(7);                                          // the monitors
         Walk(5f, 48f); Is(8);                                          // the blue card
         Walk(8f, 48f); Is(9);                                          // the green card
@@ -199,7 +200,7 @@ public class QuestTests : GameTest
     // Continue from the menu goes through the loading screen into the saved quest and its chapter.
     [Theory]
     [InlineData(3, 1, "DayMusic")]
-    [InlineData(6, 2, "NightMusic")]
+    [InlineData(7, 2, "HouseNightMusic")]
     public void ContinueResumesTheSavedQuestAndChapter(int quest, int chapter, string music)
     {
         PlayerPrefs.SetInt("Tutorial", 2);
