@@ -257,7 +257,7 @@ public class PlayerTests : GameTest
     public void CarriedByIKThrownHardCallsTheNeighborFromQuestThreeInTheYard(int quest, bool yard)
     {
         Level(quest);
-        var box = ThrowAtWall(new Vector3(-18f, 0.25f, yard ? 14.5f : -5f), 0.8f, 2.2f);
+        var box = ThrowAtWall(new Vector3(-18f, 0.25f, yard ? 14.5f : -5f), 0.8f, 1.1f);  // lands while the controller is off
         EngineHost.RunSeconds(0.3f);
         var enemy = EnemyController._enemyController;
         bool calls = quest == 3 && yard;
@@ -297,6 +297,10 @@ public class PlayerTests : GameTest
         Click(Btn("BinocularsBtn"));
         EngineHost.Step();
         Assert.True(!view.activeSelf && joystick.activeSelf && cam.fieldOfView == 60f && Fpc.CanRotate);
+        Vector3 from = Player.position;
+        Move("Vertical", 0.5f, 1f);  // the view is back on the body's heading: he walks where he looks
+        Vector3 walked = Player.position - from, look = Cam.forward;
+        Assert.True(Vector3.Angle(new Vector3(walked.x, 0f, walked.z), new Vector3(look.x, 0f, look.z)) < 1f);
     }
 
     [Fact]

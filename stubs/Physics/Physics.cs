@@ -193,7 +193,8 @@ namespace UnityEngine
 
             foreach (var pair in previous)
             {
-                if (now.ContainsKey(pair.Key) || !pair.Value) continue;
+                // A collider disabled, deactivated or destroyed inside the volume leaves it without a message.
+                if (now.ContainsKey(pair.Key) || !pair.Value || !pair.Key.Item1.Live || !pair.Key.Item2.Live) continue;
                 Send(pair.Key.Item1, "OnTriggerExit", pair.Key.Item2);
                 Send(pair.Key.Item2, "OnTriggerExit", pair.Key.Item1);
             }

@@ -86,7 +86,7 @@ namespace UnityStandardAssets.Characters.FirstPerson
     }
 
     // Turns the character about y and its camera about x by the touch pad's axes, the camera's pitch held
-    // between MinimumX and MaximumX (degrees, positive looking down).
+    // between MinimumX and MaximumX (degrees, positive looking down); the camera keeps no yaw or roll of its own.
     [Serializable]
     public class MouseLook
     {
@@ -113,7 +113,7 @@ namespace UnityStandardAssets.Characters.FirstPerson
             var angles = camera.localEulerAngles;
             float pitch = angles.x > 180f ? angles.x - 360f : angles.x;
             float newPitch = Mathf.Clamp(pitch - vertical * YSensitivity, MinimumX, MaximumX);
-            if (newPitch != pitch) camera.localEulerAngles = new Vector3(newPitch, angles.y, angles.z);
+            camera.localEulerAngles = new Vector3(newPitch, 0f, 0f);
         }
     }
 }
