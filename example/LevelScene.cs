@@ -47,6 +47,7 @@ public static class LevelScene
         // The world: gate, fence, yard, house, and what the quests and hints point at.
         var gate = BuildGate();
         var box = AddMapObj("BoxWithHint", new Vector3(8f, 0.25f, 6f));
+        Add<VelocityMeter>(box);
         var fence = Trigger("Fence", new Vector3(10f, 1f, 10f), new Vector3(4f, 3f, 1f));
         Add<FenceQuest>(fence);
         Add<OnYardDetection>(Trigger("Yard", new Vector3(0f, 1.5f, 30f), new Vector3(40f, 3f, 38f)));
@@ -104,7 +105,7 @@ public static class LevelScene
         Add<BinocularsHelper>(Obj("BinocularsHelper"));
         Add<GlobusHelper>(Solid("Globus", new Vector3(8f, 1f, 4f), new Vector3(0.5f, 0.5f, 0.5f)));
         Add<SecretQuest>(Solid("SecretQuest", new Vector3(8f, 1f, 8f), new Vector3(0.5f, 0.5f, 0.5f)));
-        Solid("Seller", new Vector3(-8f, 1f, 8f), new Vector3(1f, 2f, 1f)).tag = "Seller";
+        if (!level2) Solid("Seller", new Vector3(-8f, 1f, 8f), new Vector3(1f, 2f, 1f)).tag = "Seller";
         var nextDoor = AddDoor(level2 ? "DoorBack" : "DoorNextLevel", new Vector3(0f, 1f, -10f));
         Add<DoorNextLevel>(nextDoor).levelName = level2 ? "SimpleGameLevel" : "Level_2";
         var eventDoor = AddDoor("EventDoor", new Vector3(0f, 1f, 55f));
@@ -114,6 +115,13 @@ public static class LevelScene
         Obj("SpawnPoint2", spawner.transform).transform.position = new Vector3(4f, 0.5f, 24f);
         Add<AppleSpawner>(spawner).ApplePrefab = (GameObject)Resources.Load("InventoryItems/Apple");
         Add<LoadFromFile>(Obj("LoadFromFile"));
+        Add<SpawnerWithDelay>(Obj("SpawnerWithDelay")).spawnObject = AddApple(new Vector3(-15f, 0.15f, 20f));
+        var fly = Obj("Fly");                           // a small wanderer, no collider
+        fly.transform.position = new Vector3(15f, 2f, 15f);
+        Add<MeshRenderer>(fly);
+        Add<Random_movement>(fly);
+        // The house's low room: the minimap camera drops to 1.5 inside.
+        Trigger("LowRoom", new Vector3(-12f, 1.5f, 46f), new Vector3(4f, 3f, 3f)).tag = "ChangeMiniMapCamPos";
 
         // The neighbor and his chapter points (parents "1" and "2"), the cop, his points and zone, the probe, a turret.
         var points = Obj("EnemyPoints");
@@ -423,6 +431,7 @@ public static class LevelScene
         // Tutorial's hints; the joystick (its stick shown where the axes put it) for the joystick hint.
         foreach (string hint in new[] { "PushPullHint", "JoyHint", "CamMoveHint", "TaskHint", "HearingHint", "InvSlotHint" })
             UIImage(hint, canvas);
+        Add<HideUIPanel>(GameObject.Find("InvSlotHint"));   // a tap on it hides it
         var joystick = UIObj("Joystick", canvas);
         Add<JoystickView>(joystick).stick = UIImage("Stick", joystick.transform).rectTransform;
 

@@ -308,11 +308,7 @@ public class PlayerTests : GameTest
     {
         Level();
         var mm = Find("MiniMapCam").transform;
-        var zone = Add<BoxCollider>(Obj("LowCeiling"));
-        zone.tag = "ChangeMiniMapCamPos";
-        zone.transform.position = new Vector3(0f, 1f, 4f);
-        zone.isTrigger = true;
-        zone.size = new Vector3(3f, 3f, 2f);
+        Player.position = new Vector3(-12f, 0.75f, 42f);  // walks through the house's low room
         Axis("Vertical", 0.5f);
         EngineHost.RunSeconds(1f);
         Assert.Equal(Player.position + Vector3.up * 30f, mm.position);

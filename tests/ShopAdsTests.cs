@@ -62,6 +62,10 @@ public class ShopAdsTests : GameTest
         EngineHost.Step(2);
         Assert.True(Logged("purchase of apples_pack declined"));
         Assert.Equal(1, Apples);
+
+        Load("Level_2", 3);                                 // no seller there: no shop button lights
+        StandAt(-8f, 6f);
+        Assert.False(UIElementsController.Instance._shopButton.gameObject.activeSelf);
     }
 
     [Theory]
@@ -262,51 +266,61 @@ public class ShopAdsTests : GameTest
         SceneController.fromGame = true;
         Load("SimpleGameLevel", 3);
         Assert.True(Logged("Failed to load AssetBundle!"));
+        var apple = Object.FindObjectOfType<SpawnerWithDelay>().spawnObject;
+        Assert.False(apple.activeSelf);
+        var fly = GameObject.Find("Fly").transform;
+        Vector3 step = fly.position;
+        EngineHost.Step(10);
+        Assert.Equal(0.5f, (fly.position - step).magnitude, 3);   // 0.05 a physics step, level
+        Assert.Equal(step.y, fly.position.y);
         StandAt(0f, -18f);
         CnInputManager.SetAxis("Vertical", -0.5f);          // back into the map limits
         EngineHost.RunSeconds(2f);
         CnInputManager.SetAxis("Vertical", 0f);
         Assert.Equal("I have to go the other way!!!", Popup);
 
-        var panel = UIImage("Panel", GameObject.Find("Canvas").transform).gameObject;
-        panel.AddComponent<HideUIPanel>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
-        Assert.False(panel.activeSelf);
+        LevelScene.AddApple(new Vector3(-12f, 0.15f, 6f));
+        StandAt(-12f, 4.5f);                                // an apple lies ahead: look down, pick it up
+        CnInputManager.SetAxis("Vertical_M", -1f);
+        EngineHost.Step(20);
+        CnInputManager.SetAxis("Vertical_M", 0f);
+        EngineHost.Step(1);
+        Click(Btn("PushPull"));
+        var hint = Tutorial._tutorial.invSlotHint;          // a first pick-up's slot hint: a tap hides it
+        Assert.True(hint.activeSelf);
+        hint.GetComponent<HideUIPanel>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+        Assert.False(hint.activeSelf);
+        StandAt(8f, 4.5f);                                  // the box: take it and throw it
+        Click(Btn("PushPull"));
+        var box = PlayerController._objInHands;
+        var press = GameObject.Find("ThrowMapObj").GetComponent<PressRelease>();
+        press.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
+        EngineHost.RunSeconds(0.8f);
+        press.OnPointerUp(new UnityEngine.EventSystems.PointerEventData(null));
+        EngineHost.Step(1);
+        float speed = box.GetComponent<Rigidbody>().velocity.magnitude;
+        Assert.True(speed > 1f);
+        Assert.Equal(speed, box.GetComponent<VelocityMeter>()._velocity, 3);
+
+        EngineHost.RunSeconds(25f);                         // its delay: 30 to 60 s
+        Assert.False(apple.activeSelf);
+        EngineHost.RunSeconds(33f);
+        Assert.True(apple.activeSelf);
     }
 
     [Fact]
-    public void SmallPartsOnTheirOwn()
+    public void CoolShotOnItsOwn()
     {
-        var apple = Obj("Apple");
-        Add<SpawnerWithDelay>(Obj("Spawner")).spawnObject = apple;
-        var mover = Add<Random_movement>(Obj("Mover")).transform;
-        var body = Add<Rigidbody>(Obj("Body"));
-        body.useGravity = false;
-        var meter = Add<VelocityMeter>(body.gameObject);
         var shooter = Obj("Shooter");
         shooter.transform.position = new Vector3(1f, 2f, 3f);
         shooter.AddComponent<CoolShot>();
         EngineHost.Step(1);
-        Assert.False(apple.activeSelf);
-        body.velocity = new Vector3(3f, 0f, 4f);
-        EngineHost.Step(1);
-        Assert.Equal(5f, meter._velocity, 3);
-        Vector3 step = mover.position;
-        EngineHost.Step(10);
-        Assert.Equal(0.5f, (mover.position - step).magnitude, 3);   // 0.05 a physics step
-        Assert.Equal(0f, Vector3.Angle(step, mover.position - step), 1);
-        Assert.Equal(0f, mover.position.y);
-
         shooter.SendMessage("Shot");
         var shot = Object.FindObjectsOfType<BoxCollider2D>().Single(c => c.name.EndsWith("(Clone)"));
         Assert.Equal(shooter.transform.position, shot.transform.position);
         Assert.True(shot.enabled);
         EngineHost.Step(1);
         Assert.False(shot.enabled);
-
-        EngineHost.RunSeconds(29f);                         // its delay: 30 to 60 s
-        Assert.False(apple.activeSelf);
-        EngineHost.RunSeconds(31f);
-        Assert.True(apple.activeSelf);
     }
 
     // A store that pays (tests only): the purchase goes straight to the listener.
