@@ -101,15 +101,15 @@ public class QuestController : MonoBehaviour
         if (_activeQuest != null && _activeQuest.questNumber == quest) return;
         if (PlayerPrefs.GetInt("currentChapter") == 2)
         {
-            UIElementsController.Instance.EnableChapterChangePanel(true, true, chapter => StartChapter(chapter, quest));
+            UIElementsController.Instance.EnableChapterChangePanel(true, true, chapter => StartChapter(quest));
         }
         else
         {
-            StartChapter(1, quest);
+            StartChapter(quest);
         }
     }
 
-    private void StartChapter(int chapter, int quest)
+    private void StartChapter(int quest)
     {
         InitPoints();
         StartQuest(_questList[quest], true);
