@@ -21,6 +21,16 @@ public class ShopAdsTests : GameTest
         EngineHost.Step(2);
     }
 
+    // Stands at (x, z) and looks down at what lies 1.5 units ahead on the ground.
+    static void LookDownAt(float x, float z)
+    {
+        StandAt(x, z);
+        CnInputManager.SetAxis("Vertical_M", -1f);
+        EngineHost.Step(20);
+        CnInputManager.SetAxis("Vertical_M", 0f);
+        EngineHost.Step(1);
+    }
+
     static ShopController OpenShop()
     {
         Load("SimpleGameLevel", 3);
@@ -175,11 +185,7 @@ public class ShopAdsTests : GameTest
         EngineHost.Step(2);
         Assert.True(Blinks(hints.Box));
 
-        StandAt(8f, 4.5f);                                  // the box lies ahead: look down at it
-        CnInputManager.SetAxis("Vertical_M", -1f);
-        EngineHost.Step(20);
-        CnInputManager.SetAxis("Vertical_M", 0f);
-        EngineHost.Step(1);
+        LookDownAt(8f, 4.5f);                               // the box lies ahead
         Assert.Same(hints.Box, PlayerRaycaster._findedItem);
         Click(Btn("PushPull"));
         EngineHost.Step(1);
@@ -280,11 +286,7 @@ public class ShopAdsTests : GameTest
         Assert.Equal("I have to go the other way!!!", Popup);
 
         LevelScene.AddApple(new Vector3(-12f, 0.15f, 6f));
-        StandAt(-12f, 4.5f);                                // an apple lies ahead: look down, pick it up
-        CnInputManager.SetAxis("Vertical_M", -1f);
-        EngineHost.Step(20);
-        CnInputManager.SetAxis("Vertical_M", 0f);
-        EngineHost.Step(1);
+        LookDownAt(-12f, 4.5f);                             // an apple lies ahead: pick it up
         Click(Btn("PushPull"));
         var hint = Tutorial._tutorial.invSlotHint;          // a first pick-up's slot hint: a tap hides it
         Assert.True(hint.activeSelf);
