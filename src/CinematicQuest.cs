@@ -38,7 +38,7 @@ public class CinematicQuest : MonoBehaviour, IQuest
         if (PlayerController._playerController._animator.GetBool("Sit"))
             while (Vector3.Distance(PlayerController._playerTransform.position + Vector3.up * 0.3f, cinematicPosition) > 0.1f)
             {
-                PlayerController._playerTransform.position = Vector3.MoveTowards(PlayerController._playerTransform.position, cinematicPosition, Time.deltaTime);
+                PlayerController._playerTransform.position = Vector3.MoveTowards(PlayerController._playerTransform.position, cinematicPosition - Vector3.up * 0.3f, Time.deltaTime);
 
                 yield return null;
             }
