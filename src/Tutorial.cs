@@ -114,6 +114,9 @@ public class Tutorial : MonoBehaviour
             yield return null;
         }
 
+        if (camMoveHint.gameObject.activeSelf) // the camera hint is shown: MoveCamHint starts the quest
+            yield break;
+
         moveCamLearned = true;
 
         yield return new WaitForSeconds(5.0f);
