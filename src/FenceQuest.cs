@@ -42,7 +42,8 @@ public class FenceQuest : MonoBehaviour, IQuest
     {
         if (QuestController.Instance._activeQuest != null && QuestController.Instance._activeQuest.questNumber == 1)
         {
-            boxWithHint.GetComponent<Animator>().SetBool("Blinked",false);
+            if (boxWithHint.GetComponent<Animator>())
+                boxWithHint.GetComponent<Animator>().SetBool("Blinked",false);
             boxWithHint.GetComponent<MeshRenderer>().material.SetFloat("_OutlineWidth", 0f);
         }
 

@@ -51,7 +51,8 @@ public class TakeBlueCard : MonoBehaviour, IQuest
     {
         if (QuestController.Instance._activeQuest != null && QuestController.Instance._activeQuest.questNumber == 7)
         {
-            blueCardHint.GetComponent<Animator>().SetBool("Blinked", false);
+            if (blueCardHint.GetComponent<Animator>())
+                blueCardHint.GetComponent<Animator>().SetBool("Blinked", false);
             blueCardHint.GetComponent<MeshRenderer>().material.SetFloat("_OutlineWidth", 0f);           
         }
 

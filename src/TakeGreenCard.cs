@@ -48,7 +48,8 @@ public class TakeGreenCard : MonoBehaviour
     {
         if (QuestController.Instance._activeQuest != null && QuestController.Instance._activeQuest.questNumber == 8)
         {
-            greenCardHint.GetComponent<Animator>().SetBool("Blinked", false);
+            if (greenCardHint.GetComponent<Animator>())
+                greenCardHint.GetComponent<Animator>().SetBool("Blinked", false);
             greenCardHint.GetComponent<MeshRenderer>().material.SetFloat("_OutlineWidth", 0f);   
         }
 

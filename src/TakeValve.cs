@@ -48,7 +48,8 @@ public class TakeValve : MonoBehaviour
     {
         if (QuestController.Instance._activeQuest != null && QuestController.Instance._activeQuest.questNumber == 9)
         {
-            valveHintObj.GetComponent<Animator>().SetBool("Blinked", false);
+            if (valveHintObj.GetComponent<Animator>())
+                valveHintObj.GetComponent<Animator>().SetBool("Blinked", false);
             valveHintObj.GetComponent<MeshRenderer>().material.SetFloat("_OutlineWidth", 0f);
         }
 
