@@ -20,6 +20,7 @@ using System.IO;
             {
                 Instantiate(prefab);
             }
+            myLoadedAssetBundle.Unload(false);
 
 
         }

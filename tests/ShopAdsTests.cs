@@ -308,6 +308,14 @@ public class ShopAdsTests : GameTest
         Assert.False(apple.activeSelf);
         EngineHost.RunSeconds(33f);
         Assert.True(apple.activeSelf);
+
+        var bundle = System.IO.Path.Combine(Application.dataPath, "AssetBundles/nhouse.house");
+        System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(bundle));
+        System.IO.File.WriteAllText(bundle, "");            // the house's bundle is there: each load of
+        EngineHost.Log.Clear();                             // the level loads it again
+        try { Load("SimpleGameLevel"); Load("SimpleGameLevel"); }
+        finally { System.IO.File.Delete(bundle); }
+        Assert.False(Logged("Failed to load AssetBundle!"));
     }
 
     [Fact]

@@ -39,7 +39,7 @@ namespace UnityEngine
             foreach (var go in sceneObjects.ToArray())
                 if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
             sceneObjects.Clear(); components.Clear(); coroutines.Clear(); pendingDestroy.Clear();
-            resources.Clear(); blankSprites.Clear();
+            resources.Clear(); blankSprites.Clear(); AssetBundle.loaded.Clear();
             pendingScene = null;
             activeScene = default;
             building = false;

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine's Resources and AssetBundle (plain, for running the scripts outside Unity):
-// Resources serves what the host registered; there are no asset bundles.
+// Resources serves what the host registered; an asset bundle is a file, holds no assets, and is refused
+// while a bundle of the same file is loaded and not unloaded, as in Unity.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -41,8 +42,13 @@ namespace UnityEngine
 
     public class AssetBundle : Object
     {
-        public static AssetBundle LoadFromFile(string path) => File.Exists(path) ? new AssetBundle { name = Path.GetFileName(path) } : null;
+        internal static readonly HashSet<string> loaded = new HashSet<string>();
+        string path;
+
+        public static AssetBundle LoadFromFile(string path) => File.Exists(path) && loaded.Add(path) ? new AssetBundle { name = Path.GetFileName(path), path = path } : null;
 
         public Object[] LoadAssetWithSubAssets(string name) => new Object[0];
+
+        public void Unload(bool unloadAllLoadedObjects) => loaded.Remove(path);
     }
 }
