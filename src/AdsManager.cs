@@ -56,6 +56,7 @@ public class AdsManager : MonoBehaviour
     private void Awake()
     {
         InitSingleton();
+        if (Instance != this) return;
         
         DontDestroyOnLoad(gameObject);
         

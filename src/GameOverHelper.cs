@@ -56,7 +56,6 @@ public class GameOverHelper : MonoBehaviour
         while (Video.isPrepared == false)
         {
             yield return new WaitForSeconds(1);
-            break;
         }
 
         GameOverPanel.SetActive(true);

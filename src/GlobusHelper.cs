@@ -2,13 +2,17 @@ using UnityEngine;
 
 public class GlobusHelper : MonoBehaviour
 {
+    private bool started;
+
     private void OnEnable()
     {
         PlayerRaycaster.OnGlobus += OnGlobus;
+        if (started) UIElementsController.Instance._globusButton.onClick.AddListener(GlobusClick);
     }
 
     private void Start()
     {
+        started = true;
         UIElementsController.Instance._globusButton.onClick.AddListener(GlobusClick);
     }
 

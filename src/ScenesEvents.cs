@@ -9,6 +9,11 @@ public class ScenesEvents : MonoBehaviour
         SceneManager.sceneUnloaded += DisableCop;
     }
 
+    void OnDisable()
+    {
+        SceneManager.sceneUnloaded -= DisableCop;
+    }
+
     void DisableCop(Scene current)
     {
         

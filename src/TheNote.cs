@@ -17,12 +17,14 @@ public class TheNote : MonoBehaviour
 
     public void ReadNote()
     {
+        if (PlayerRaycaster._findedNote != this) return;
         UIElementsController.Instance.notePanelText.text = PlayerRaycaster._findedNote.noteText;
         UIElementsController.Instance.notePanel.SetActive(true);
     }
     
     public void CloseNotePanel()
     {
+        if (PlayerRaycaster._findedNote != this) return;
         AudioController.Instance.PlaySound(Clips.Button);
         UIElementsController.Instance.notePanel.SetActive(false);
     }

@@ -210,7 +210,7 @@ public class UIElementsController : MonoBehaviour
 
     public void CloseTaskSPanel()
     {
-        rewardedTips.SetActive(false);
+        _taskPanel.SetActive(false);
     }
 
     public void ShowBinocularsView(bool show)
