@@ -93,6 +93,10 @@ public class EnemyController : MonoBehaviour
                 fieldOfView = tempFieldOfView;
                 _state = EnemyState.None;
                 _agent.SetDestination(_transform.position);
+                if (_onPursuit != null)
+                    StopCoroutine(_onPursuit);
+                if (_walkToNoise != null)
+                    StopCoroutine(_walkToNoise);
                 _waitOnPoint = StartCoroutine(WaitOnPoint());
             }
         }
@@ -267,12 +271,18 @@ public class EnemyController : MonoBehaviour
 
         yield return new WaitForSeconds(1f);
 
+        if (_state != EnemyState.RunToPoint)
+            yield break;
+
         _agent.speed = _runSpeed + 0.1f;
 
         while (_agent.velocity.magnitude > 0.01f)
         {
             yield return null;
         }
+
+        if (_state != EnemyState.RunToPoint)
+            yield break;
 
         _state = EnemyState.None;
         _waitOnPoint = StartCoroutine(WaitOnPoint());

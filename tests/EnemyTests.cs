@@ -134,6 +134,24 @@ public class EnemyTests : GameTest
         Assert.Equal(EnemyState.Pursuit, Cop.currentState);
     }
 
+    // Hit as he sets off or while he runs to the cinematic's point: he stays stunned.
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void NeighborRunningInTheCinematicStaysStunnedWhenHit(bool running)
+    {
+        StartLevel(2);
+        Stand(N.transform, new Vector3(-15, 0, 30), Vector3.right);
+        Put(new Vector3(0, 0, 16));                 // the cinematic: he runs to its point
+        for (int i = 0; i < 300 && (N._state != EnemyState.RunToPoint || running && N._agent.speed < 3); i++) EngineHost.Step();
+        Fling(LevelScene.AddMapObj("Crate", N.transform.position + new Vector3(-2, 1, 0)), new Vector3(20, 0, 0));
+        EngineHost.RunSeconds(0.5f);
+        Vector3 n = N.transform.position;
+        EngineHost.RunSeconds(10);
+        Assert.Equal(EnemyState.Dizzy, N._state);
+        Assert.Equal(n, N.transform.position);
+    }
+
     [Fact]
     public void NeighborGivesUpNearTheCop()
     {
@@ -147,6 +165,7 @@ public class EnemyTests : GameTest
         Put(new Vector3(0, 0, 18));                 // within 10 of the cop: out of the neighbor's sight
         EngineHost.RunSeconds(3);
         Assert.Equal(EnemyState.Waiting, N._state);
+        Assert.Single(EngineHost.Log, l => l.StartsWith("Waiting"));   // one wait, one patrol
         Assert.True(Vector3.Distance(N.transform.position, new Vector3(-4, 0, 20)) < 7);
         Assert.True(PlayerController._firstPersonController.enabled);
     }
