@@ -186,6 +186,8 @@ public class CopController : MonoBehaviour {
     private void StartPursuitAfterDizzy()
     {
         copAgent.SetDestination(PlayerData._playerPosition);
+        if (pursuit != null)
+            StopCoroutine(pursuit);
         pursuit = StartCoroutine(Pursuit());
     }
 

@@ -188,6 +188,25 @@ public class EnemyTests : GameTest
         PlayerController.dangerousZone = false;
     }
 
+    // Frozen in pursuit with the player near, he thaws into one pursuit: a crate then stuns him.
+    [Fact]
+    public void CopThawedInPursuitStaysStunnedWhenHit()
+    {
+        StartLevel();
+        Put(Cop.transform.position + Vector3.forward * 4);   // in his zone, 4 units away
+        EngineHost.Step(3);
+        Assert.Equal(EnemyState.Pursuit, Cop.currentState);
+        Vector3 at = Cop.transform.position + new Vector3(-2, 1, 0);
+        Fling(Object.Instantiate(PlayerController._playerController.CryoBulletPrefab, at, Quaternion.identity), new Vector3(20, 0, 0));
+        EngineHost.RunSeconds(1);
+        for (int i = 0; i < 600 && !Cop.copAnimator.enabled; i++) EngineHost.Step();   // thawed
+        Fling(LevelScene.AddMapObj("Crate", Cop.transform.position + new Vector3(-2, 1, 0)), new Vector3(20, 0, 0));
+        EngineHost.RunSeconds(0.5f);
+        Put(Vector3.zero);                          // the player gets away
+        EngineHost.RunSeconds(1);
+        Assert.Equal(EnemyState.Dizzy, Cop.currentState);
+    }
+
     [Fact]
     public void CopWalksHisPointsForthAndBack()
     {
