@@ -65,7 +65,7 @@ public class ProbeAI : MonoBehaviour
     {
         viewAngle = 160f;
         anim = GetComponent<Animator>();
-        enemyAiMask = LayerMask.GetMask("Dafault");
+        enemyAiMask = LayerMask.GetMask("Default");
 
         agent = GetComponent<NavMeshAgent>();
         // With autoBraking off the agent keeps full speed right up to each waypoint, so it is
@@ -135,10 +135,10 @@ public class ProbeAI : MonoBehaviour
                     }
                     yield return null;
                 }
-                else
+                else if (!podeLight.color.Equals(Color.red))
                 {
-                    // Started on every frame that the player stays seen after the countdown, so
-                    // the red light, alarm sound and noise call repeat each frame.
+                    // Started once when the countdown ends; the light stays red, and the alarm on,
+                    // until the player leaves sight.
                     StartCoroutine(RedSignal());
                 }
             }
@@ -149,11 +149,11 @@ public class ProbeAI : MonoBehaviour
             {
                 // The int range covers 0 to Count-2. Example with 4 points: the pick is 0, 1 or 2,
                 // and if curPoint is 2 and the pick is 2, curPoint becomes 3. The probe therefore
-                // never keeps the same point, and the index stays below Count.
+                // never keeps the same point unless it has only one, and the index stays below Count.
                 curRandomPoint = Random.Range(0, movePoints.Count - 1);
                 if (curPoint == curRandomPoint)
                 {
-                    curPoint++;
+                    curPoint = (curPoint + 1) % movePoints.Count;
                 }
                 else{
                     curPoint = curRandomPoint;

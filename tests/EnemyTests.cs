@@ -263,7 +263,7 @@ public class EnemyTests : GameTest
         EngineHost.RunSeconds(1);
         Assert.Equal(Color.red, Probe.podeLight.color);
         Assert.True(Probe.audioSource.isPlaying && Probe.audioSource.clip.name == "Alarm");
-        Assert.Contains("Handheld.Vibrate", EngineHost.Log);
+        Assert.Single(EngineHost.Log, "Handheld.Vibrate");      // once, not each frame
         Vector3 goal = N._agent.destination;
         Assert.True(new Vector2(goal.x - P.position.x, goal.z - P.position.z).magnitude < 1);
 
@@ -287,6 +287,22 @@ public class EnemyTests : GameTest
         Assert.Equal(normal, Probe.podeLight.color);
         EngineHost.RunSeconds(1.3f);
         Assert.Equal(Color.red, Probe.podeLight.color);
+    }
+
+    // A probe guarding its one point sees the player in front, not behind a wall.
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void ProbeOnOnePointSeesThePlayerOnlyWithoutAWall(bool wall)
+    {
+        StartLevel();
+        Probe.movePoints.RemoveRange(1, 2);         // the point it stands on
+        Probe.curPoint = 0;
+        EngineHost.RunSeconds(2);
+        FaceProbe();
+        if (wall) Box("Wall", (Probe.transform.position + P.position) / 2, new Vector3(2, 4, 2));
+        EngineHost.RunSeconds(3.5f);
+        Assert.Equal(!wall, Probe.podeLight.color.Equals(Color.red));
     }
 
     [Fact]
