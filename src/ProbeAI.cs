@@ -135,10 +135,10 @@ public class ProbeAI : MonoBehaviour
                     }
                     yield return null;
                 }
-                else if (!podeLight.color.Equals(Color.red))
+                else
                 {
-                    // Started once when the countdown ends; the light stays red, and the alarm on,
-                    // until the player leaves sight.
+                    // Started on every frame that the player stays seen after the countdown, so the
+                    // noise call follows him; the alarm sound and vibration start on the first only.
                     StartCoroutine(RedSignal());
                 }
             }
@@ -246,8 +246,9 @@ public class ProbeAI : MonoBehaviour
     public AudioSource audioSource;
     private IEnumerator RedSignal()
     {
+        bool alarmOn = podeLight.color.Equals(Color.red);
         podeLight.color = Color.red;
-        if(clipRed && Settings.Sounds)
+        if(clipRed && Settings.Sounds && !alarmOn)
         {
             audioSource.clip = clipRed;
             audioSource.loop = true;
@@ -255,7 +256,7 @@ public class ProbeAI : MonoBehaviour
         }
             
 
-        if (Settings.Vibration) Handheld.Vibrate();
+        if (Settings.Vibration && !alarmOn) Handheld.Vibrate();
 
         // Sets the player's noise level to 3 and passes that level, with the player's position, to
         // EnemyController, which pulls enemies to that spot.
