@@ -595,6 +595,7 @@ public class PlayerController : MonoBehaviour {
                         Inventory._inventory._uiSlots.FindAll(t => t._uiSlotItem != null).Find(t => t._uiSlotItem._name == "Battery")._attachedTransform = Inventory._inventory.Batteries[Inventory._inventory.Batteries.Count - 1].transform;
                         Inventory._inventory._uiSlots.FindAll(t => t._uiSlotItem != null).Find(t => t._uiSlotItem._name == "Battery").DelFromInventory(false);
                         StartCoroutine(WaitForRecharge(blaster));
+                        lastFireTime = Time.time + 1f - fireRate; //no fire before the 1 s recharge ends
                         return;
                     }
                 }
@@ -625,6 +626,7 @@ public class PlayerController : MonoBehaviour {
                         Inventory._inventory._uiSlots.FindAll(t => t._uiSlotItem != null).Find(t => t._uiSlotItem._name == "Battery")._attachedTransform = Inventory._inventory.Batteries[Inventory._inventory.Batteries.Count - 1].transform;
                         Inventory._inventory._uiSlots.FindAll(t => t._uiSlotItem != null).Find(t => t._uiSlotItem._name == "Battery").DelFromInventory(false);
                         StartCoroutine(WaitForRecharge(rb));
+                        lastFireTime = Time.time + 1f - fireRate; //no fire before the 1 s recharge ends
                         return;
                     }
                 }

@@ -88,7 +88,7 @@ public class WeaponTests : GameTest
     public void BlasterEmptiesItsMagazineThenRechargesFromABattery()
     {
         Load("SimpleGameLevel", 5);
-        PickUp("Blaster", "Battery");
+        PickUp("Blaster", "Battery", "Battery");
         Hold("Blaster");
         for (int i = 0; i < Constants.BlasterMagazine; i++)
         {
@@ -101,13 +101,16 @@ public class WeaponTests : GameTest
         EngineHost.RunSeconds(2.1f);
         Fire();
         EngineHost.Step();
-        Assert.Equal(0, Bullets);                         // the empty blaster takes the battery instead
-        Assert.Null(Slot("Battery"));
+        Assert.Equal(0, Bullets);                         // the empty blaster takes a battery instead
+        Assert.Equal("1", Slot("Battery").CollectableText.text);
         Assert.True(Sfx(0).isPlaying);                    // the charge sound
-        EngineHost.RunSeconds(1.2f);
+        EngineHost.RunSeconds(0.5f);
+        Fire();                                           // while it charges: no other battery
+        EngineHost.RunSeconds(0.7f);
         Fire();
         EngineHost.Step();
         Assert.Equal(1, Bullets);
+        Assert.Equal("1", Slot("Battery").CollectableText.text);
     }
 
     [Theory]
