@@ -24,8 +24,10 @@ public class CoolShot : MonoBehaviour
         shotCollider = bottleShot.AddComponent<BoxCollider2D>();
         shotCollider.size = new Vector2(1f, 1f);
         GameObject currShot = Instantiate(bottleShot, transform.position, Quaternion.identity);
+        Destroy(bottleShot);
         yield return new WaitForEndOfFrame();
         currShot.GetComponent<BoxCollider2D>().enabled = false;
+        Destroy(currShot);
     }
 
 }

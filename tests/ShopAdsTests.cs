@@ -331,6 +331,8 @@ public class ShopAdsTests : GameTest
         Assert.True(shot.enabled);
         EngineHost.Step(1);
         Assert.False(shot.enabled);
+        EngineHost.Step(1);
+        Assert.Empty(Object.FindObjectsOfType<BoxCollider2D>());  // neither the template nor the shot stays
     }
 
     // A store that pays (tests only): the purchase goes straight to the listener.
