@@ -80,6 +80,7 @@ public class PlayerController : MonoBehaviour {
     public static event System.Action PushPullHint;
     public GameObject dedugObjInHands;
     public bool frozen;
+    int freezes;
     bool climbProcess;
     Ray rayForClimb;
     RaycastHit hitClimbObj;
@@ -455,6 +456,7 @@ public class PlayerController : MonoBehaviour {
         _firstPersonController.m_MouseLook.MaximumX = 60;
         _objRB.AddForce(mousePos.normalized * force, ForceMode.Impulse);
         _onHands = false;
+        ikActive = false;
         _objInHands = null;
         UIElementsController.Instance.InteractableOff(UIElementsController.Instance._throwButton);
 
@@ -740,6 +742,7 @@ public class PlayerController : MonoBehaviour {
 
     IEnumerator FreezCamera(float time) {
         frozen = true;
+        freezes++;
         Debug.Log("Player_Off");
         GameObject.Find("FirstPersonCharacter").GetComponent<GlowEffect>().enabled = true;
         jumpDisabled = true;
@@ -748,6 +751,7 @@ public class PlayerController : MonoBehaviour {
         UIElementsController.Instance.uiBlockPanel.SetActive(true);
         UIElementsController.Instance.ShowPopup("You are paralyzed");
         yield return new WaitForSeconds(time);
+        if(--freezes > 0) yield break; //a later paralysis still runs
         frozen = false;
         GameObject.Find("FirstPersonCharacter").GetComponent<GlowEffect>().enabled = false;
         jumpDisabled = false;
