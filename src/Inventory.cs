@@ -372,11 +372,11 @@ public class Inventory : MonoBehaviour
         }
        
 
-        // A free UI slot is needed even when the item would only join an existing stack. With
-        // every slot shown, no item is added.
+        // A free UI slot is needed unless the item only joins an existing stack. With every slot
+        // shown, no new item is added.
         int _slotForInsert = FindFirstFreeUISlot();
 
-        if (_slotForInsert == -1)
+        if (_slotForInsert == -1 && _slotData._slots.Find(t => t._name == item._name && t.isCollectable) == null)
         {
             print("Inventory is Full!!!");
             UIElementsController.Instance.ShowPopup("Inventory is full");
