@@ -1,7 +1,7 @@
 // The builder of the level scenes ("SimpleGameLevel", "Level_2", one builder): just the objects the level's
 // scripts look up by name, tag or type and through their fields, the Resources entries and layer names they
 // use, and the buttons the scene wires bound to their handlers. Blank placeholder art, plain positions.
-// Tests add what a job needs on top the way the level holds it: AddDoor, AddItem/AddApple, AddMapObj, AddTrap.
+// Tests add what they need on top the way the level holds it: AddDoor, AddItem/AddApple, AddMapObj, AddTrap.
 using System;
 using System.Collections.Generic;
 using CnControls;

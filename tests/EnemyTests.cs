@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.AI;
 using Xunit;
 
-// Jobs 15-19: the neighbor, the cop, being caught, the probe, the turret.
+// The neighbor, the cop, being caught, the probe, the turret.
 public class EnemyTests : GameTest
 {
     public EnemyTests() { PlayerController.dangerousZone = false; }

@@ -7,7 +7,7 @@ using UnityStandardAssets.Characters.FirstPerson;
 using Xunit;
 using static SceneKit;
 
-// Jobs 8 tutorial, 9 walk/run/look, 10 targeting, 11 inventory, 12 carry/throw, 25 binoculars, 33 minimap.
+// The tutorial, walking, running and looking, targeting, the inventory, carrying and throwing, binoculars, the minimap.
 public class PlayerTests : GameTest
 {
     static GameObject Find(string name) => GameObject.Find(name);

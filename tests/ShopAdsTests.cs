@@ -6,7 +6,7 @@ using static SceneKit;
 using CnControls;
 using UnityEngine.Purchasing;
 
-// Jobs 22 Shop, 23 Ads, 24 Ad hints, 31 Game over, 32 Sound, 35 Small parts.
+// The shop, ads, ad hints, game over, sound, small parts.
 public class ShopAdsTests : GameTest
 {
     static Button Btn(string name) => GameObject.Find(name).GetComponent<Button>();
