@@ -168,17 +168,17 @@ public class AdHintsController : MonoBehaviour
     
     private void ShowItems(GameObject[] obj)
     {
-        foreach (var VARIABLE in obj)
+        foreach (var item in obj)
         {
-            VARIABLE.GetComponent<Animator>().SetBool("Blinked", true);
+            item.GetComponent<Animator>().SetBool("Blinked", true);
         }
     }
 
     public void DisableGlasses()
     {
-        foreach (var VARIABLE in Glasses5Quest)
+        foreach (var glass in Glasses5Quest)
         {
-            VARIABLE.GetComponent<Animator>().SetBool("Blinked", false);
+            glass.GetComponent<Animator>().SetBool("Blinked", false);
         }
     }
     

@@ -149,13 +149,13 @@ public class AdsManager : MonoBehaviour
         // A StartsCount of exactly 1 gives flag 1; any other value, including 0 when unset, gives
         // 0. Example: on a first start the event name is the app version followed by
         // -fs1-ad_load_press-loading_screen.
-        var startsCount = PlayerPrefs.GetInt("StartsCount") == 1 ? 1 : 0;
+        var isFirstLaunch = PlayerPrefs.GetInt("StartsCount") == 1 ? 1 : 0;
 
         var eventValues = new Dictionary<string, string>();
 
-        eventValues.Add(Application.version + "-fs" + startsCount + "-ad_load_press-loading_screen", "");
+        eventValues.Add(Application.version + "-fs" + isFirstLaunch + "-ad_load_press-loading_screen", "");
         
-        AppsFlyer.trackRichEvent(Application.version + "-fs" + startsCount + "-ad_load_press-loading_screen", eventValues);
+        AppsFlyer.trackRichEvent(Application.version + "-fs" + isFirstLaunch + "-ad_load_press-loading_screen", eventValues);
     }
 
  
@@ -206,35 +206,35 @@ public class AdsManager : MonoBehaviour
     
     private void AFBannerShown()
     {
-        var startsCount = PlayerPrefs.GetInt("StartsCount") == 1 ? 1 : 0;
+        var isFirstLaunch = PlayerPrefs.GetInt("StartsCount") == 1 ? 1 : 0;
 
         var eventValues = new Dictionary<string, string>();
 
-        eventValues.Add(Application.version + "-fs" + startsCount + "-ad_load_show-loading_screen", "");
+        eventValues.Add(Application.version + "-fs" + isFirstLaunch + "-ad_load_show-loading_screen", "");
         
-        AppsFlyer.trackRichEvent(Application.version + "-fs" + startsCount + "-ad_load_show-loading_screen", eventValues);
+        AppsFlyer.trackRichEvent(Application.version + "-fs" + isFirstLaunch + "-ad_load_show-loading_screen", eventValues);
     }
     
     private void AFInterShown()
     {
-        var startsCount = PlayerPrefs.GetInt("StartsCount") == 1 ? 1 : 0;
+        var isFirstLaunch = PlayerPrefs.GetInt("StartsCount") == 1 ? 1 : 0;
 
         var eventValues = new Dictionary<string, string>();
 
         // Appends the saved chapter number, which reads as 0 if currentChapter was never saved.
-        eventValues.Add(Application.version + "-fs" + startsCount + "-ad_inter_show-ch" + PlayerPrefs.GetInt("currentChapter"), "");
+        eventValues.Add(Application.version + "-fs" + isFirstLaunch + "-ad_inter_show-ch" + PlayerPrefs.GetInt("currentChapter"), "");
         
-        AppsFlyer.trackRichEvent(Application.version + "-fs" + startsCount + "-ad_inter_show-ch" + PlayerPrefs.GetInt("currentChapter"), eventValues);
+        AppsFlyer.trackRichEvent(Application.version + "-fs" + isFirstLaunch + "-ad_inter_show-ch" + PlayerPrefs.GetInt("currentChapter"), eventValues);
     }
     
     private void AFRevardedShown()
     {
-        var startsCount = PlayerPrefs.GetInt("StartsCount") == 1 ? 1 : 0;
+        var isFirstLaunch = PlayerPrefs.GetInt("StartsCount") == 1 ? 1 : 0;
 
         var eventValues = new Dictionary<string, string>();
 
-        eventValues.Add(Application.version + "-fs" + startsCount + "-ad_rewarded_show-ch" + PlayerPrefs.GetInt("currentChapter"), "");
+        eventValues.Add(Application.version + "-fs" + isFirstLaunch + "-ad_rewarded_show-ch" + PlayerPrefs.GetInt("currentChapter"), "");
         
-        AppsFlyer.trackRichEvent(Application.version + "-fs" + startsCount + "-ad_rewarded_show-ch" + PlayerPrefs.GetInt("currentChapter"), eventValues);
+        AppsFlyer.trackRichEvent(Application.version + "-fs" + isFirstLaunch + "-ad_rewarded_show-ch" + PlayerPrefs.GetInt("currentChapter"), eventValues);
     }
 }

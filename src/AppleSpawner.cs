@@ -12,7 +12,7 @@ public class AppleSpawner : MonoBehaviour
     private List<Transform> spawnPoints;
     public float SpawnInterval = 300;
     public float SpawnLimit = 5;
-    private float deltaTime;
+    private float lastSpawnTime;
 
     // Start is called before the first frame update
     void Start()
@@ -21,7 +21,7 @@ public class AppleSpawner : MonoBehaviour
         // so only children serve as spawn points.
         spawnPoints = gameObject.GetComponentsInChildren<Transform>().Skip(1).ToList();
         Debug.Log(spawnPoints.Count);
-        deltaTime = Time.time;
+        lastSpawnTime = Time.time;
 
     }
 
@@ -33,11 +33,11 @@ public class AppleSpawner : MonoBehaviour
     
     private void Timer()
     {
-        if ((Time.time - deltaTime) > SpawnInterval)
+        if ((Time.time - lastSpawnTime) > SpawnInterval)
         {
             // Reset before spawning, so an attempt skipped at the limit still waits a full
             // interval (300 seconds by default).
-            deltaTime = Time.time;
+            lastSpawnTime = Time.time;
            
             SpawnApples();
         }

@@ -32,7 +32,7 @@ public class CopController : MonoBehaviour {
     private Coroutine walkToNextPoint, waitOnPoint, pursuit, _onDizzy;
     private CopRaycaster copRaycaster;
     bool isFreezed;
-    EnemyState tempState;
+    EnemyState previousState;
     Coroutine freezeCoroutine;
 
     private void Awake()
@@ -320,7 +320,7 @@ public class CopController : MonoBehaviour {
 
     public void BlasterShooted()
     {
-        tempState = currentState;
+        previousState = currentState;
         copAgent.speed = 0f;
         isFreezed = true;
         copAnimator.enabled = false;
@@ -339,15 +339,15 @@ public class CopController : MonoBehaviour {
     private IEnumerator Freeze()
     {
         UIElementsController.Instance.ShowPopup("Policeman will be paralyzed " + _dizzyTime.ToString() + " sec");
-        float tempTime = Time.time;
-        while (Time.time - tempTime < _dizzyTime)
+        float freezeStartTime = Time.time;
+        while (Time.time - freezeStartTime < _dizzyTime)
         {
             copAgent.speed = 0;
             yield return null;
         }
         gameObject.GetComponentInChildren<Renderer>().material.mainTexture = MainTexture;
         isFreezed = false;
-        copAgent.speed = tempState == EnemyState.Pursuit ? copAgentRunSpeed : copAgentSpeed;
+        copAgent.speed = previousState == EnemyState.Pursuit ? copAgentRunSpeed : copAgentSpeed;
         copAnimator.enabled = true;
         StartPursuitAfterDizzy();
     }

@@ -63,10 +63,10 @@ public class EnemyController : MonoBehaviour
 
         _animator = GetComponent<Animator>();
 
-        tempFieldOfView = fieldOfView;
+        defaultFieldOfView = fieldOfView;
     }
 
-    float tempFieldOfView;
+    float defaultFieldOfView;
     void Update()
     {
         _velocity = Mathf.Abs(Vector3.Dot(_agent.velocity, _transform.forward));
@@ -90,7 +90,7 @@ public class EnemyController : MonoBehaviour
             if (_state == EnemyState.Pursuit || _state == EnemyState.MoveToNoise)
             {
                 Debug.Log(Vector3.Distance(PlayerController._playerTransform.position, copTransform.position));
-                fieldOfView = tempFieldOfView;
+                fieldOfView = defaultFieldOfView;
                 _state = EnemyState.None;
                 _agent.SetDestination(_transform.position);
                 if (_onPursuit != null)
@@ -419,13 +419,13 @@ public class EnemyController : MonoBehaviour
             }
             else
             {
-                fieldOfView = tempFieldOfView;
+                fieldOfView = defaultFieldOfView;
             }
 
             if (Vector3.Distance(_transform.position, copTransform.position) < 7f)
             {
                 Debug.Log(Vector3.Distance(PlayerController._playerTransform.position, copTransform.position));
-                fieldOfView = tempFieldOfView;
+                fieldOfView = defaultFieldOfView;
                 _state = EnemyState.None;
                 _agent.SetDestination(_transform.position);
                 _waitOnPoint = StartCoroutine(WaitOnPoint());
@@ -435,7 +435,7 @@ public class EnemyController : MonoBehaviour
             yield return null;
         }
 
-        fieldOfView = tempFieldOfView;
+        fieldOfView = defaultFieldOfView;
 
         _state = EnemyState.None;
         _waitOnPoint = StartCoroutine(WaitOnPoint());
@@ -453,7 +453,7 @@ public class EnemyController : MonoBehaviour
         else
             yield break;
 
-        EnemyState tempState = this._state;
+        EnemyState previousState = this._state;
         _state = EnemyState.Dizzy;
         if (_toPointCor != null)
             StopCoroutine(_toPointCor);
@@ -483,7 +483,7 @@ public class EnemyController : MonoBehaviour
 
         _animator.SetBool("Dizzy", false);
 
-        if (tempState != EnemyState.Pursuit)
+        if (previousState != EnemyState.Pursuit)
         {
             _waitOnPoint = StartCoroutine(WaitOnPoint());
         }
@@ -507,7 +507,7 @@ public class EnemyController : MonoBehaviour
         else
             yield break;
 
-        EnemyState tempState = this._state;
+        EnemyState previousState = this._state;
         _state = EnemyState.Dizzy;
         if (_toPointCor != null)
             StopCoroutine(_toPointCor);
@@ -550,7 +550,7 @@ public class EnemyController : MonoBehaviour
             _animator.enabled = true;
         }
 
-        if (tempState != EnemyState.Pursuit)
+        if (previousState != EnemyState.Pursuit)
         {
             _waitOnPoint = StartCoroutine(WaitOnPoint());
         }
@@ -579,7 +579,7 @@ public class EnemyController : MonoBehaviour
         else
             yield break;
 
-        EnemyState tempState = this._state;
+        EnemyState previousState = this._state;
         _state = EnemyState.Dizzy;
         if (_toPointCor != null)
             StopCoroutine(_toPointCor);
@@ -622,7 +622,7 @@ public class EnemyController : MonoBehaviour
             _animator.enabled = true;
         }
 
-        if (tempState != EnemyState.Pursuit)
+        if (previousState != EnemyState.Pursuit)
         {
             _waitOnPoint = StartCoroutine(WaitOnPoint());
         }

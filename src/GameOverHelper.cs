@@ -43,8 +43,8 @@ public class GameOverHelper : MonoBehaviour
         UIElementsController.Instance.EnableChapterChangePanel(false, false, null, null);
         Dictionary<string, string> parameters = new Dictionary<string, string>();
         parameters.Add(Application.version + "-fs" + PlayerPrefs.GetInt("StartsCount") + "-" + PlayerPrefs.GetInt("currentChapter") +"-chapter_finish", "");
-        int start = PlayerPrefs.GetInt("StartsCount") == 1 ? 1 : 0;
-        AppsFlyer.trackRichEvent(Application.version + "-fs" + start + "-chapter_finish-ch" + PlayerPrefs.GetInt("currentChapter"), parameters);
+        int isFirstLaunch = PlayerPrefs.GetInt("StartsCount") == 1 ? 1 : 0;
+        AppsFlyer.trackRichEvent(Application.version + "-fs" + isFirstLaunch + "-chapter_finish-ch" + PlayerPrefs.GetInt("currentChapter"), parameters);
         StartCoroutine(PlayVideo());
     }
 

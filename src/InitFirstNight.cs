@@ -84,8 +84,8 @@ public class InitFirstNight : MonoBehaviour
 
         if (gateKey)
         {
-            var find = Inventory._inventory._uiSlots.FindAll(t => t._uiSlotItem != null).Exists(p => p._uiSlotItem._name == "GateKey");
-            if (find)
+            var keyInInventory = Inventory._inventory._uiSlots.FindAll(t => t._uiSlotItem != null).Exists(p => p._uiSlotItem._name == "GateKey");
+            if (keyInInventory)
             {
                 gateKey.SetActive(false);
             }

@@ -110,21 +110,21 @@ public class Inventory : MonoBehaviour
 
         if (IceTraps.Count > 0)
         {
-            InventoryItem soundTrap = IceTraps.Find(p => p.GetComponent<Trap>().trapChargeStatus != TrapChargeStatus.discharged);
-            if (soundTrap)
+            InventoryItem iceTrap = IceTraps.Find(p => p.GetComponent<Trap>().trapChargeStatus != TrapChargeStatus.discharged);
+            if (iceTrap)
             {
-                IceTraps.Remove(soundTrap);
-                IceTraps.Insert(IceTraps.Count, soundTrap);
+                IceTraps.Remove(iceTrap);
+                IceTraps.Insert(IceTraps.Count, iceTrap);
             }
         }
 
         if (ElectroTraps.Count > 0)
         {
-            InventoryItem soundTrap = ElectroTraps.Find(p => p.GetComponent<Trap>().trapChargeStatus != TrapChargeStatus.discharged);
-            if (soundTrap)
+            InventoryItem electroTrap = ElectroTraps.Find(p => p.GetComponent<Trap>().trapChargeStatus != TrapChargeStatus.discharged);
+            if (electroTrap)
             {
-                ElectroTraps.Remove(soundTrap);
-                ElectroTraps.Insert(ElectroTraps.Count, soundTrap);
+                ElectroTraps.Remove(electroTrap);
+                ElectroTraps.Insert(ElectroTraps.Count, electroTrap);
             }
         }
     }

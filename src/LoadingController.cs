@@ -82,13 +82,13 @@ public class LoadingController : MonoBehaviour
     {
 
         // The flag is 1 only when StartsCount is exactly 1; a missing key reads as 0 and gives 0.
-        int value_ = PlayerPrefs.GetInt("StartsCount") == 1 ? 1 : 0;
+        int isFirstLaunch = PlayerPrefs.GetInt("StartsCount") == 1 ? 1 : 0;
         Dictionary<string, string> eventValue = new Dictionary<string, string>();
         // The parameter key carries the raw start count, while the event name carries the 0/1
         // flag. A count of 3 gives "-fs3-menu_main-launch" in the key and "-fs0-launch-menu_main"
         // in the name.
         eventValue.Add(Application.version + "-fs" + PlayerPrefs.GetInt("StartsCount") + "-menu_main-launch", "");
-        AppsFlyer.trackRichEvent(Application.version + "-fs" + value_ + "-launch" + "-menu_main", eventValue);
+        AppsFlyer.trackRichEvent(Application.version + "-fs" + isFirstLaunch + "-launch" + "-menu_main", eventValue);
     }
 
 

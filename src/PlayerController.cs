@@ -619,7 +619,7 @@ public class PlayerController : MonoBehaviour {
                 BlasterShots--;
                 blaster.NextShot();
             }
-        } else if(_objInHands.GetComponent<Shocker>() is Shocker rb) {
+        } else if(_objInHands.GetComponent<Shocker>() is Shocker shocker) {
             if(Time.time - lastFireTime > fireRate) {
                 if(ShockerShots == 0) {
                     if(Inventory._inventory.Batteries.Count < 1) {
@@ -627,7 +627,7 @@ public class PlayerController : MonoBehaviour {
                     } else {
                         Inventory._inventory._uiSlots.FindAll(t => t._uiSlotItem != null).Find(t => t._uiSlotItem._name == "Battery")._attachedTransform = Inventory._inventory.Batteries[Inventory._inventory.Batteries.Count - 1].transform;
                         Inventory._inventory._uiSlots.FindAll(t => t._uiSlotItem != null).Find(t => t._uiSlotItem._name == "Battery").DelFromInventory(false);
-                        StartCoroutine(WaitForRecharge(rb));
+                        StartCoroutine(WaitForRecharge(shocker));
                         lastFireTime = Time.time + 1f - fireRate; //no fire before the 1 s recharge ends
                         return;
                     }
@@ -646,7 +646,7 @@ public class PlayerController : MonoBehaviour {
                 lightningBullet.GetComponent<Rigidbody>().AddForce(destination.normalized * shockerBulletSpeed, ForceMode.Impulse);
                 lastFireTime = Time.time;
                 ShockerShots--;
-                rb.NextShot();
+                shocker.NextShot();
             }
         } else {
             if(Time.time - lastFireTime > stickyFireRate) {
