@@ -7,7 +7,6 @@
  */
 using UnityEngine;
 using System.Linq;
-using Component = UnityEngine.Component;
 using System.Collections;
 
 public class BrokenGlass : MonoBehaviour

@@ -271,11 +271,9 @@ public class Inventory : MonoBehaviour
             file = File.Create(destination);
         }
 
-        T data = _obj;
-
         BinaryFormatter bf = new BinaryFormatter();
 
-        bf.Serialize(file, data);
+        bf.Serialize(file, _obj);
 
         file.Close();
     }

@@ -12,21 +12,18 @@ public class InventoryItem : MonoBehaviour
 
     private void Awake()
     {
-        _name = this.gameObject.name;
         _name = this.gameObject.name.Replace("(Clone)", "");
         _sprite = Resources.Load<Sprite>("InventorySprites/" + _name);
     }
 
     private void OnValidate()
     {
-        _name = this.gameObject.name;
         _name = this.gameObject.name.Replace("(Clone)", "");
         _sprite = Resources.Load<Sprite>("InventorySprites/" + _name);
     }
 
     private void OnEnable()
     {
-        _name = this.gameObject.name;
         _name = this.gameObject.name.Replace("(Clone)", "");
         _sprite = Resources.Load<Sprite>("InventorySprites/" + _name);
     }

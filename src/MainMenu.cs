@@ -7,7 +7,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.IO;
-using Debug = UnityEngine.Debug;
 
 public class MainMenu : MonoBehaviour
 {

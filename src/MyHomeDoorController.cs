@@ -31,8 +31,7 @@ public class MyHomeDoorController : MonoBehaviour
     {
         if (QuestController.Instance._activeQuest != null)
         {
-            var num = QuestController.Instance._activeQuest.questNumber;
-            if (num == 4)
+            if (QuestController.Instance._activeQuest.questNumber == 4)
             { 
                 UIElementsController.Instance.FindAndEnableCurrentInteractBtn(myDoorButton);
                 UIElementsController.Instance.EnableInteractableOnEnabledInteractButton();

@@ -140,7 +140,7 @@ public class PlayerController : MonoBehaviour {
     void Start() {
         Time.timeScale = 1f;
         images = GameObject.Find("VolumeMeter").transform.GetComponentsInChildren<Image>();
-        images = System.Array.FindAll(images, IsNotParent).ToArray();
+        images = System.Array.FindAll(images, IsNotParent);
         foreach(Image i in images) {
             i.enabled = false;
         }

@@ -272,7 +272,7 @@ public class ProbeAI : MonoBehaviour
     {
         // Lerp by 3 × deltaTime covers only a fraction of the turn each frame, so repeated calls
         // give a smooth turn instead of a snap.
-        var rotation = Quaternion.LookRotation(target.position - (body.transform.position+ new Vector3(0,0,0)));
+        var rotation = Quaternion.LookRotation(target.position - body.transform.position);
         body.transform.rotation = Quaternion.Lerp(body.transform.rotation, rotation, 3f * Time.deltaTime);
     }
 
