@@ -2,13 +2,17 @@ using UnityEngine;
 
 public class SecretQuest : MonoBehaviour
 {
+    private bool started;
+
     private void OnEnable()
     {
         PlayerRaycaster.OnSecretQuest += OnSecretQuest;
+        if (started) UIElementsController.Instance._secretQuestButton.onClick.AddListener(SecretQuestClick);
     }
 
     private void Start()
     {
+        started = true;
         UIElementsController.Instance._secretQuestButton.onClick.AddListener(SecretQuestClick);
     }
 
