@@ -101,7 +101,7 @@ public class EnemyController : MonoBehaviour
             }
         }
 
-        if (Vector3.Distance(_transform.position, PlayerController._playerTransform.position) < distToDetect)
+        else if (Vector3.Distance(_transform.position, PlayerController._playerTransform.position) < distToDetect)
         {
             DistToPursuit();
         }

@@ -152,8 +152,12 @@ public class EnemyTests : GameTest
         Assert.Equal(n, N.transform.position);
     }
 
-    [Fact]
-    public void NeighborGivesUpNearTheCop()
+    // He gives up within 7 units of the cop, whether the player leaves his sight
+    // or stays in his view more than 10 units from the cop.
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void NeighborGivesUpNearTheCop(bool playerStaysInView)
     {
         StartLevel();
         Stand(N.transform, new Vector3(-14, 0, 14), Vector3.right);
@@ -162,7 +166,8 @@ public class EnemyTests : GameTest
         EngineHost.Step();
         Assert.Equal(EnemyState.Pursuit, N._state);
 
-        Put(new Vector3(0, 0, 18));                 // within 10 of the cop: out of the neighbor's sight
+        if (!playerStaysInView)
+            Put(new Vector3(0, 0, 18));             // within 10 of the cop: out of the neighbor's sight
         EngineHost.RunSeconds(3);
         Assert.Equal(EnemyState.Waiting, N._state);
         Assert.Single(EngineHost.Log, l => l.StartsWith("Waiting"));   // one wait, one patrol
