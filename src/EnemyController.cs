@@ -100,7 +100,6 @@ public class EnemyController : MonoBehaviour
                 _waitOnPoint = StartCoroutine(WaitOnPoint());
             }
         }
-
         else if (Vector3.Distance(_transform.position, PlayerController._playerTransform.position) < distToDetect)
         {
             DistToPursuit();
