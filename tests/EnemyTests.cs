@@ -160,18 +160,29 @@ public class EnemyTests : GameTest
     public void NeighborGivesUpNearTheCop(bool playerStaysInView)
     {
         StartLevel();
-        Stand(N.transform, new Vector3(-14, 0, 14), Vector3.right);
-        Cop.transform.position = new Vector3(-4, 0, 20);
-        Put(new Vector3(4, 0, 14));
-        EngineHost.Step();
+        if (playerStaysInView)
+        {   // the cop waits at his last point, 3 s at least; the player stands in the yard, 12.7 from him
+            Cop.transform.position = new Vector3(-25, 0, 9.5f);
+            Cop.currentPointIndex = 2;
+            Cop.StartCorWaitOnPoint();
+            Stand(N.transform, new Vector3(-32.5f, 0, 8), new Vector3(1, 0, 1));
+            P.position = new Vector3(-19.5f, 0.8f, 21);
+        }
+        else
+        {
+            Stand(N.transform, new Vector3(-14, 0, 14), Vector3.right);
+            Cop.transform.position = new Vector3(-4, 0, 20);
+            Put(new Vector3(4, 0, 14));
+        }
+        EngineHost.Step(2);
         Assert.Equal(EnemyState.Pursuit, N._state);
 
         if (!playerStaysInView)
             Put(new Vector3(0, 0, 18));             // within 10 of the cop: out of the neighbor's sight
-        EngineHost.RunSeconds(3);
+        EngineHost.RunSeconds(playerStaysInView ? 2 : 3);   // in view he gives up at 0.3 s and waits 2 s at least
         Assert.Equal(EnemyState.Waiting, N._state);
         Assert.Single(EngineHost.Log, l => l.StartsWith("Waiting"));   // one wait, one patrol
-        Assert.True(Vector3.Distance(N.transform.position, new Vector3(-4, 0, 20)) < 7);
+        Assert.True(Vector3.Distance(N.transform.position, Cop.transform.position) < 7);
         Assert.True(PlayerController._firstPersonController.enabled);
     }
 
