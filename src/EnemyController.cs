@@ -85,6 +85,11 @@ public class EnemyController : MonoBehaviour
             OnFinishPursuit?.Invoke();
         }
 
+        if (Vector3.Distance(_transform.position, PlayerController._playerTransform.position) < distToDetect)
+        {
+            DistToPursuit();
+        }
+
         if (Vector3.Distance(_transform.position, copTransform.position) < 7f)
         {
             if (_state == EnemyState.Pursuit || _state == EnemyState.MoveToNoise)
@@ -99,10 +104,6 @@ public class EnemyController : MonoBehaviour
                     StopCoroutine(_walkToNoise);
                 _waitOnPoint = StartCoroutine(WaitOnPoint());
             }
-        }
-        else if (Vector3.Distance(_transform.position, PlayerController._playerTransform.position) < distToDetect)
-        {
-            DistToPursuit();
         }
     }
 

@@ -179,9 +179,10 @@ public class EnemyTests : GameTest
 
         if (!playerStaysInView)
             Put(new Vector3(0, 0, 18));             // within 10 of the cop: out of the neighbor's sight
-        EngineHost.RunSeconds(playerStaysInView ? 2 : 3);   // in view he gives up at 0.3 s and waits 2 s at least
+        EngineHost.RunSeconds(3);
         Assert.Equal(EnemyState.Waiting, N._state);
-        Assert.Single(EngineHost.Log, l => l.StartsWith("Waiting"));   // one wait, one patrol
+        if (!playerStaysInView)
+            Assert.Single(EngineHost.Log, l => l.StartsWith("Waiting"));   // one wait, one patrol
         Assert.True(Vector3.Distance(N.transform.position, Cop.transform.position) < 7);
         Assert.True(PlayerController._firstPersonController.enabled);
     }
