@@ -597,7 +597,6 @@ public class PlayerController : MonoBehaviour {
                         Inventory._inventory._uiSlots.FindAll(t => t._uiSlotItem != null).Find(t => t._uiSlotItem._name == "Battery")._attachedTransform = Inventory._inventory.Batteries[Inventory._inventory.Batteries.Count - 1].transform;
                         Inventory._inventory._uiSlots.FindAll(t => t._uiSlotItem != null).Find(t => t._uiSlotItem._name == "Battery").DelFromInventory(false);
                         StartCoroutine(WaitForRecharge(blaster));
-                        lastFireTime = Time.time + 1f - fireRate; //no fire before the 1 s recharge ends
                         return;
                     }
                 }
@@ -628,7 +627,6 @@ public class PlayerController : MonoBehaviour {
                         Inventory._inventory._uiSlots.FindAll(t => t._uiSlotItem != null).Find(t => t._uiSlotItem._name == "Battery")._attachedTransform = Inventory._inventory.Batteries[Inventory._inventory.Batteries.Count - 1].transform;
                         Inventory._inventory._uiSlots.FindAll(t => t._uiSlotItem != null).Find(t => t._uiSlotItem._name == "Battery").DelFromInventory(false);
                         StartCoroutine(WaitForRecharge(shocker));
-                        lastFireTime = Time.time + 1f - fireRate; //no fire before the 1 s recharge ends
                         return;
                     }
                 }
@@ -703,6 +701,7 @@ public class PlayerController : MonoBehaviour {
 
     IEnumerator WaitForRecharge(IWeapon Weapon) {
         AudioController.Instance.PlaySound(Clips.BlasterCharge);
+        lastFireTime = Time.time + 1f - fireRate; //no fire before the recharge ends
         yield return new WaitForSeconds(1f);
         if(Weapon is Blaster) BlasterShots = Constants.BlasterMagazine;
         if(Weapon is Shocker) ShockerShots = Constants.ShockerMagazine;
